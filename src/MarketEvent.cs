@@ -1,0 +1,7 @@
+public static class MarketEvent
+{
+    /// <summary>
+    /// Event name string used to request opening the buy screen.
+    /// </summary>
+    public static readonly string OpenBuy = "MarketEvent.OpenBuy";
+}
