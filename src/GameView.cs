@@ -6,17 +6,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 /// <summary>
-/// 战报界面接口
-/// </summary>
-public interface GameViewAction
-{
-    /// <summary>
-    /// 获取奖励
-    /// </summary>
-    void OnGuideNotifycation();
-}
-
-/// <summary>
 /// 战报界面
 /// </summary>
 public class GameView : BaseView

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public interface GuideViewAction
-{
-    void OnGuideNotifycation();
-}
-
 /// <summary>
 /// 新手引导界面
 /// </summary>

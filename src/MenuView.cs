@@ -212,8 +212,8 @@ public class MenuView : BaseView
         nickname.text = DataManager.Get().NickName;
         // The extra-games button is shown only on the Oppo channel. The contact entry is hidden
         // only on the Mi channel.
-        moregamesbtn.gameObject.SetActive(AdManager.Get().CurrentChannel == ChannelType.ChannelType_Oppo);
-        contactus.SetActive(AdManager.Get().CurrentChannel != ChannelType.ChannelType_Mi);
+        moregamesbtn.gameObject.SetActive(AdManager.Get().CurrentChannel == ChannelType.ChannelType_OPPO);
+        contactus.SetActive(AdManager.Get().CurrentChannel != ChannelType.ChannelType_Xiaomi);
 
         UpdateCoin();
         UpdateCard();

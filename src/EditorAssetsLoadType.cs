@@ -1,0 +1,8 @@
+/// <summary>
+/// Where assets are loaded from.
+/// </summary>
+public enum EditorAssetsLoadType
+{
+    Resources,
+    AssetBundle
+}
