@@ -27,7 +27,10 @@ namespace DG.Tweening
         public bool autoPlay = true;
         public bool autoKill;
 
-        public Tween tween { get; private set; }
+        // A plain private field: not copied by Instantiate, as Unity does not serialise it.
+        [System.NonSerialized] private Tween built;
+
+        public Tween tween { get { return built; } private set { built = value; } }
 
         private void Start()
         {
