@@ -452,8 +452,8 @@ public class GameView : BaseView
                 }
                 // Progress moves on only after the reward has been read from the current MapIndex.
                 Singleton<DataManager>.Get().MapIndex += 1;
-                //大于150心满级别
-                if (Singleton<DataManager>.Get().MapIndex > 150) Singleton<DataManager>.Get().MapIndex = 150;
+                //大于149心满级别
+                if (Singleton<DataManager>.Get().MapIndex > 149) Singleton<DataManager>.Get().MapIndex = 149;
                 Singleton<DataManager>.Get().RefreshMapView = true;
             }
             else//对战界面

@@ -71,7 +71,7 @@ public sealed class World : IDisposable
         return "UIRoot/" + first + (parts.Length > 1 ? "/" + parts[1] : "");
     }
 
-    public static GameObject Find(string path) => StandIn.FindPath(Path_(path));
+    public static GameObject Find(string path) => Program.Resolve(Path_(path));
 
     public static bool Visible(string path)
     {

@@ -109,11 +109,27 @@ public static class Program
 
     static GameObject Find(string path, TextWriter output)
     {
-        GameObject go = StandIn.FindPath(path.StartsWith("UIRoot/") ? path : "UIRoot/" + path);
+        GameObject go = Resolve(path.StartsWith("UIRoot/") ? path : "UIRoot/" + path);
         if (go == null || !go.activeInHierarchy)
         {
             output.WriteLine("no active object at " + path);
             return null;
+        }
+        return go;
+    }
+
+    /// <summary>StandIn.FindPath, where a part "name#k" (as show prints it) is the k-th later sibling of that name.</summary>
+    public static GameObject Resolve(string path)
+    {
+        string[] parts = path.Split('/');
+        GameObject go = StandIn.FindPath(parts[0]);
+        for (int i = 1; i < parts.Length && go != null; i++)
+        {
+            string[] p = parts[i].Split('#');
+            int k = p.Length > 1 ? int.Parse(p[1]) : 0;
+            GameObject next = null;
+            foreach (Transform c in go.transform) if (c.name == p[0] && k-- == 0) { next = c.gameObject; break; }
+            go = next;
         }
         return go;
     }
@@ -131,7 +147,9 @@ public static class Program
     static void ShowNode(Transform node, string parentPath, TextWriter output)
     {
         if (!node.gameObject.activeSelf || node.localScale == Vector3.zero) return;
-        string path = parentPath + node.name;
+        int same = 0;
+        for (int i = 0; i < node.GetSiblingIndex(); i++) if (node.parent.GetChild(i).name == node.name) same++;
+        string path = parentPath + node.name + (same > 0 ? "#" + same : "");
         StringBuilder sb = new StringBuilder(path);
         Text text = node.GetComponent<Text>();
         if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) sb.Append("  \"" + text.text.Replace("\n", "\\n") + "\"");
