@@ -49,10 +49,12 @@ namespace Nova.Manager
         }
 
         /// <summary>
-        /// Forgets the loader and destroys the instance it handed out.
+        /// Forgets the loader and destroys the instance it handed out, and any pooled instance
+        /// under that id (ids are shared with spawns that instantiate on their own).
         /// </summary>
         public void ReleaseLoader(int loaderId)
         {
+            LoaderPoolManager.Get().Release(loaderId);
             Object asset;
             if (loaders.TryGetValue(loaderId, out asset))
             {

@@ -70,6 +70,27 @@ namespace Nova.Manager
         }
 
         /// <summary>
+        /// Drops and destroys the pooled instance of that loader id, if any.
+        /// </summary>
+        public void Release(int loaderId)
+        {
+            foreach (List<PoolItem> pool in pools.Values)
+            {
+                for (int i = pool.Count - 1; i >= 0; i--)
+                {
+                    if (pool[i].loaderId == loaderId)
+                    {
+                        if (pool[i].transform != null)
+                        {
+                            Object.Destroy(pool[i].transform.gameObject);
+                        }
+                        pool.RemoveAt(i);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// The pool parents live under one root kept across scene loads.
         /// </summary>
         private Transform GetPoolParent(EntityType type)

@@ -27,7 +27,6 @@ public static class Program
             if (line.Length == 0 || line.StartsWith("#")) continue;
             Console.WriteLine("> " + line);
             if (!Run(line, Console.Out)) break;
-            if (StandIn.QuitRequested) { StandIn.Quit(); break; }
         }
         return 0;
     }
@@ -83,6 +82,8 @@ public static class Program
             default: output.WriteLine("unknown command: " + parts[0]); return true;
         }
         StandIn.RunSeconds(CommandSeconds);
+        // Application.Quit (e.g. from the Android side) ends the player as Unity does: OnApplicationQuit, then stop.
+        if (StandIn.QuitRequested) { StandIn.Quit(); return false; }
         return true;
     }
 
