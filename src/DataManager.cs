@@ -22,7 +22,7 @@ public class DataManager : Singleton<DataManager>
         {
             ES3.Save("DataInit", true);
             ES3.Save("Agreement", false);
-            ES3.Save("Head", Random.Range(0, 200));
+            ES3.Save("Head", Head = Random.Range(0, 200));
             ES3.Save("Coin", Coin);
             ES3.Save("QuitTime", System.DateTime.Now);
             ES3.Save("StoreRefreshTime", 0);
