@@ -18,7 +18,7 @@ namespace UnityEngine
         static JsonSerializer s_serializer;
         static JsonSerializer Serializer => s_serializer ??= JsonSerializer.Create(new JsonSerializerSettings
         {
-            ContractResolver = new UnityFieldsContractResolver(),
+            ContractResolver = new JsonUtility.UnityFieldContractResolver(),
             Converters = { new UnityObjectConverter() },
             MissingMemberHandling = MissingMemberHandling.Ignore,
             ObjectCreationHandling = ObjectCreationHandling.Replace,
@@ -51,34 +51,6 @@ namespace UnityEngine
             var so = ScriptableObject.CreateSilently(actual);
             using (var r = jo.CreateReader()) Serializer.Populate(r, so);
             return so;
-        }
-
-        /// <summary>Unity's serialization rules: fields only, public (not [NonSerialized]) or [SerializeField].</summary>
-        sealed class UnityFieldsContractResolver : DefaultContractResolver
-        {
-            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
-            {
-                var result = new List<MemberInfo>();
-                var names = new HashSet<string>();
-                for (var t = objectType; t != null && t != typeof(object) && t != typeof(Object) && t != typeof(ScriptableObject)
-                     && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
-                {
-                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                        bool ser = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), true);
-                        if (ser && names.Add(f.Name)) result.Add(f);
-                    }
-                }
-                return result;
-            }
-            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
-            {
-                var p = base.CreateProperty(member, memberSerialization);
-                p.Readable = true;
-                p.Writable = true;
-                return p;
-            }
         }
 
         sealed class UnityObjectConverter : JsonConverter

@@ -10,7 +10,7 @@ namespace UnityEngine
     public static class JsonUtility
     {
         /// <summary>Serialises the fields Unity serialises: public instance fields and non-public ones marked [SerializeField], never properties.</summary>
-        private sealed class UnityFieldContractResolver : DefaultContractResolver
+        internal sealed class UnityFieldContractResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
