@@ -221,6 +221,7 @@ public class TimeLimitedPackageView : BaseView
             // Reward opens exactly when the count reaches the total, once per pack per day.
             if (Singleton<DataManager>.Get().TimeLimitedPackageTimes[index] == Singleton<DataManager>.Get().TimeLimitedPackageTotalTimes[index])
             {
+                Singleton<DataManager>.Get().TimeLimitedPackageIsGained[index] = true;
                 //打开卡包界面
                 Singleton<UIManager>.Get().CreateView<BaseView>(UI_Type_Enum.E_OpenPackage);
                 Singleton<UINotify>.Get().SendNotification(UIEvent.OpenPackage, packageIndex[index], Singleton<DataManager>.Get().GetCardPackageReward(packageIndex[index]));

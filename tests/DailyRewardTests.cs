@@ -246,6 +246,8 @@ public class DailyRewardTests
         w.Click(Package + "gainbtn");
         Assert.True(World.Visible("openpackagepanel/root"));
         Assert.Equal(1, World.Data.TimeLimitedPackageTimes[0]);
+        // a gained pack no longer lights the menu's red dot
+        Assert.Equal(new[] { true, false, false }, World.Data.TimeLimitedPackageIsGained);
     }
 
     [Fact]
