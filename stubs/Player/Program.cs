@@ -110,12 +110,33 @@ public static class Program
     static GameObject Find(string path, TextWriter output)
     {
         GameObject go = StandIn.FindPath(path.StartsWith("UIRoot/") ? path : "UIRoot/" + path);
+        if (path.Contains('#')) go = FindNth(path.StartsWith("UIRoot/") ? path.Substring(7) : path);
         if (go == null || !go.activeInHierarchy)
         {
             output.WriteLine("no active object at " + path);
             return null;
         }
         return go;
+    }
+
+    /// <summary>A path whose parts may be "name#N": the Nth (from 0) of the same-named siblings, as show prints them.</summary>
+    static GameObject FindNth(string path)
+    {
+        Transform t = GameObject.Find("UIRoot").transform;
+        foreach (string part in path.Split('/'))
+        {
+            int hash = part.LastIndexOf('#');
+            string name = hash < 0 ? part : part.Substring(0, hash);
+            int nth = hash < 0 ? 0 : int.Parse(part.Substring(hash + 1));
+            Transform found = null;
+            for (int i = 0; i < t.childCount && found == null; i++)
+            {
+                if (t.GetChild(i).name == name && nth-- == 0) found = t.GetChild(i);
+            }
+            if (found == null) return null;
+            t = found;
+        }
+        return t.gameObject;
     }
 
     /// <summary>Prints every active, visible node under UIRoot with its text, sprite and whether a button can be pressed.</summary>
@@ -131,7 +152,9 @@ public static class Program
     static void ShowNode(Transform node, string parentPath, TextWriter output)
     {
         if (!node.gameObject.activeSelf || node.localScale == Vector3.zero) return;
-        string path = parentPath + node.name;
+        int same = 0;
+        for (int i = 0; i < node.GetSiblingIndex(); i++) if (node.parent.GetChild(i).name == node.name) same++;
+        string path = parentPath + node.name + (same > 0 ? "#" + same : "");
         StringBuilder sb = new StringBuilder(path);
         Text text = node.GetComponent<Text>();
         if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) sb.Append("  \"" + text.text.Replace("\n", "\\n") + "\"");
