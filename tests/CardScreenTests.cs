@@ -29,7 +29,7 @@ public class CardScreenTests
 
     static Sprite Shown() => World.Find(Op + "card1").GetComponent<Image>().sprite;
 
-    /// <summary>Opens the pack screen on these cards as CardPackageView.Buy does, and swipes it open.</summary>
+    /// <summary>Opens the pack on these cards as Buy does, and swipes it open.</summary>
     static void OpenPack(World w, params int[] ids)
     {
         UIManager.Get().CreateView(UI_Type_Enum.E_OpenPackage);
@@ -113,6 +113,7 @@ public class CardScreenTests
         w.Run("swipe 300");
         w.Wait(3);
         Assert.Equal(Back, Shown());
+        Assert.False(World.Visible(Op + "btn"));
         w.Run("swipe 150");
         w.Run("swipe -150");
         w.Wait(3);
