@@ -1,5 +1,4 @@
 // Stand-in for the game's Android activity and ad service (what AdManager reaches through UnityPlayer.currentActivity).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -44,7 +43,7 @@ namespace UnityEngine
             return activity;
         }
 
-        internal static void HandleCall(string methodName, object[] args)
+        internal static void HandleCall(string methodName)
         {
             Debug.Log("[Android] " + methodName);
             switch (methodName)
@@ -71,16 +70,8 @@ namespace UnityEngine
             if (pending.Count == 0)
                 return;
             int now = Time.frameCount;
-            List<Pending> due = new List<Pending>();
-            for (int i = 0; i < pending.Count; i++)
-            {
-                if (pending[i].frame <= now)
-                {
-                    due.Add(pending[i]);
-                    pending.RemoveAt(i);
-                    i--;
-                }
-            }
+            List<Pending> due = pending.FindAll(p => p.frame <= now);
+            pending.RemoveAll(p => p.frame <= now);
             foreach (Pending p in due)
                 Send(p.method, p.arg);
         }
@@ -93,17 +84,7 @@ namespace UnityEngine
                 Debug.LogWarning("[Android] no GameObject named " + ReceiverName + " for " + method);
                 return;
             }
-            try
-            {
-                if (arg == null)
-                    receiver.SendMessage(method);
-                else
-                    receiver.SendMessage(method, arg);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
+            receiver.SendMessage(method, arg);
         }
 
         private static void OnReset()

@@ -56,38 +56,12 @@ namespace UnityEngine
 
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null)
-                return string.Empty;
-            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
+            return obj == null ? string.Empty : JsonConvert.SerializeObject(obj, Formatting.None, Settings);
         }
 
         public static T FromJson<T>(string json)
         {
-            object obj = FromJson(json, typeof(T));
-            return obj == null ? default(T) : (T)obj;
-        }
-
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json))
-                return null;
-            if (type == null)
-                throw new ArgumentNullException(nameof(type));
-            return JsonConvert.DeserializeObject(json, type, Settings);
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json))
-                return;
-            if (objectToOverwrite == null)
-                throw new ArgumentNullException(nameof(objectToOverwrite));
-            JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
+            return string.IsNullOrEmpty(json) ? default(T) : JsonConvert.DeserializeObject<T>(json, Settings);
         }
     }
 }

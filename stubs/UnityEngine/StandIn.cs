@@ -3,7 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
@@ -56,8 +56,6 @@ namespace UnityEngine
         public static void SetMouse(bool held, Vector3 screenPosition) => Input.SetMouse(held, screenPosition);
         public static void PressKey(KeyCode key) => Input.PressKey(key);
 
-        public static IEnumerable<GameObject> SceneRoots => StandInWorld.RootsSnapshot();
-
         /// <summary>"Root/child/grandchild" from the scene roots, inactive objects included; null when missing.</summary>
         public static GameObject FindPath(string path)
         {
@@ -75,56 +73,37 @@ namespace UnityEngine
             return null;
         }
 
-        public static void PointerDown(GameObject go) => SendPointer(go, "IPointerDownHandler", "OnPointerDown");
-        public static void PointerUp(GameObject go) => SendPointer(go, "IPointerUpHandler", "OnPointerUp");
+        public static void PointerDown(GameObject go) => SendPointer<IPointerDownHandler>(go, h => h.OnPointerDown(new PointerEventData()));
+        public static void PointerUp(GameObject go) => SendPointer<IPointerUpHandler>(go, h => h.OnPointerUp(new PointerEventData()));
         /// <summary>A tap: pointer down, up, click.</summary>
         public static void Click(GameObject go)
         {
             PointerDown(go);
             PointerUp(go);
-            SendPointer(go, "IPointerClickHandler", "OnPointerClick");
+            SendPointer<IPointerClickHandler>(go, h => h.OnPointerClick(new PointerEventData()));
         }
 
         /// <summary>
         /// Sends a pointer event to the components of the object (or, as Unity's event system does, of its nearest
-        /// ancestor that handles it) that implement UnityEngine.EventSystems.{handler}, if active and enabled.
+        /// ancestor that handles it) that implement the handler, if active and enabled.
         /// </summary>
-        static void SendPointer(GameObject go, string handler, string method)
+        static void SendPointer<T>(GameObject go, Action<T> send) where T : class
         {
             if (Object.IsNull(go) || !go.activeInHierarchy) return;
-            var iface = typeof(StandIn).Assembly.GetType("UnityEngine.EventSystems." + handler);
-            if (iface == null) { Debug.LogError("StandIn: UnityEngine.EventSystems." + handler + " is missing"); return; }
-            var m = iface.GetMethod(method);
             for (var t = go.transform; t != null; t = t.parent)
             {
-                var targets = new List<Component>();
-                foreach (var c in t.gameObject.GetComponents<Component>())
-                    if (iface.IsInstanceOfType(c) && (!(c is Behaviour b) || b.isActiveAndEnabled)) targets.Add(c);
+                var targets = new List<T>();
+                foreach (var c in t.gameObject.GetComponents<Behaviour>())
+                    if (c is T h && c.isActiveAndEnabled) targets.Add(h);
                 if (targets.Count == 0) continue;
-                foreach (var c in targets)
+                foreach (var h in targets)
                 {
-                    if (c.m_destroyed) continue;
-                    try { m.Invoke(c, new[] { MakeEventData(m.GetParameters()[0].ParameterType) }); }
-                    catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+                    if (((Object)(object)h).m_destroyed) continue;
+                    try { send(h); }
+                    catch (Exception e) { Debug.LogException(e); }
                 }
                 return;
             }
-        }
-
-        static object MakeEventData(Type t)
-        {
-            object data = null;
-            foreach (var ctor in t.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                var ps = ctor.GetParameters();
-                if (ps.Length == 0) { data = ctor.Invoke(null); break; }
-                if (ps.Length == 1 && !ps[0].ParameterType.IsValueType) { data = ctor.Invoke(new object[] { null }); break; }
-            }
-            if (data == null) data = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
-            var pos = t.GetProperty("position");
-            if (pos != null && pos.CanWrite && pos.PropertyType == typeof(Vector2)) pos.SetValue(data, (Vector2)Input.mousePosition);
-            else t.GetField("position")?.SetValue(data, (Vector2)Input.mousePosition);
-            return data;
         }
 
         /// <summary>OnApplicationPause(paused) to every active behaviour.</summary>

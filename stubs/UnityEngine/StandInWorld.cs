@@ -16,10 +16,9 @@ namespace UnityEngine
         static readonly List<GameObject> s_roots = new List<GameObject>();
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        sealed class InvokeEntry { public MonoBehaviour mb; public string name; public float due; public float repeat; public bool done; }
+        sealed class InvokeEntry { public MonoBehaviour mb; public string name; public float due; }
         static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
-        sealed class PendingDestroy { public Object obj; public float due; }
-        static readonly List<PendingDestroy> s_pendingDestroys = new List<PendingDestroy>();
+        static readonly List<GameObject> s_pendingDestroys = new List<GameObject>();
         sealed class SceneOp { public AsyncOperation op; public string name; public int frame; }
         static readonly List<SceneOp> s_sceneOps = new List<SceneOp>();
         static string s_pendingScene;
@@ -28,12 +27,6 @@ namespace UnityEngine
         // ---------------------------------------------------------------- scene roots
         internal static void AddRoot(GameObject go) { if (!go.m_isAsset && !s_roots.Contains(go)) s_roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => s_roots.Remove(go);
-        internal static int RootIndex(GameObject go) => s_roots.IndexOf(go);
-        internal static void SetRootIndex(GameObject go, int index)
-        {
-            if (!s_roots.Remove(go)) return;
-            s_roots.Insert(Math.Max(0, Math.Min(index, s_roots.Count)), go);
-        }
         internal static GameObject[] RootsSnapshot() => s_roots.Where(r => !r.m_destroyed).ToArray();
 
         /// <summary>Pre-order walk; without includeInactive, inactive objects and their subtrees are skipped.</summary>
@@ -48,102 +41,63 @@ namespace UnityEngine
 
         internal static GameObject FindActive(string name)
         {
-            if (string.IsNullOrEmpty(name)) return null;
-            if (name.Contains('/'))
-            {
-                var path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string first = slash < 0 ? path : path.Substring(0, slash);
-                string rest = slash < 0 ? "" : path.Substring(slash + 1);
-                foreach (var r in RootsSnapshot())
-                {
-                    if (r.name != first || !r.activeInHierarchy) continue;
-                    var t = rest.Length == 0 ? r.transform : r.transform.Find(rest);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
             foreach (var r in RootsSnapshot())
                 foreach (var g in Walk(r, false)) if (g.name == name) return g;
             return null;
         }
 
-        internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
+        /// <summary>Components of that type on active objects.</summary>
+        internal static IEnumerable<Component> FindObjects(Type type)
         {
             foreach (var r in RootsSnapshot())
-                foreach (var g in Walk(r, includeInactive))
-                {
-                    if (type.IsInstanceOfType(g)) { yield return g; continue; }
+                foreach (var g in Walk(r, false))
                     foreach (var c in g.m_components.ToArray())
                         if (!c.m_destroyed && type.IsInstanceOfType(c)) yield return c;
-                }
         }
 
         // ---------------------------------------------------------------- types
-        static readonly Dictionary<string, List<Type>> s_typesByName = new Dictionary<string, List<Type>>();
-        static int s_assemblyCount;
+        static readonly Dictionary<string, Type> s_componentTypes = new Dictionary<string, Type>();
         static bool s_loadedReferences;
 
         internal static object CreateRaw(Type t) => Activator.CreateInstance(t, true);
 
-        /// <summary>Finds a type by simple (or full) name across the loaded assemblies, preferring the global namespace.</summary>
-        internal static Type FindTypeByName(string name, Type baseType)
+        /// <summary>A concrete Component class by simple name, across the loaded assemblies (and, failing that, the ones they reference).</summary>
+        internal static Type FindComponentType(string name)
         {
-            var t = LookupType(name, baseType);
+            if (s_componentTypes.TryGetValue(name, out var cached)) return cached;
+            var t = LookupType(name);
             if (t == null && !s_loadedReferences)
             {
                 s_loadedReferences = true;
                 LoadReferencedAssemblies();
-                t = LookupType(name, baseType);
+                t = LookupType(name);
             }
+            if (t != null) s_componentTypes[name] = t;
             return t;
         }
 
-        static Type LookupType(string name, Type baseType)
+        static Type LookupType(string name)
         {
-            var asms = AppDomain.CurrentDomain.GetAssemblies();
-            if (asms.Length != s_assemblyCount)
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
             {
-                s_assemblyCount = asms.Length;
-                s_typesByName.Clear();
-                foreach (var a in asms)
-                {
-                    if (a.IsDynamic) continue;
-                    Type[] types;
-                    try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(x => x != null).ToArray(); }
-                    catch { continue; }
-                    foreach (var ty in types)
-                    {
-                        if (ty.IsNested && !ty.IsNestedPublic) continue;
-                        Add(ty.Name, ty);
-                        if (ty.FullName != null && ty.FullName != ty.Name) Add(ty.FullName, ty);
-                    }
-                }
+                if (a.IsDynamic) continue;
+                Type[] types;
+                try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+                foreach (var t in types)
+                    if (t != null && t.Name == name && !t.IsAbstract && typeof(Component).IsAssignableFrom(t)) return t;
             }
-            if (!s_typesByName.TryGetValue(name, out var list)) return null;
-            var ok = list.Where(x => baseType == null || baseType.IsAssignableFrom(x)).Where(x => !x.IsGenericTypeDefinition).ToList();
-            if (ok.Count == 0) return null;
-            return ok.OrderBy(x => x.FullName == name ? 0 : x.Namespace == null ? 1 : x.Namespace.StartsWith("UnityEngine") ? 2 : 3)
-                     .ThenBy(x => x.IsAbstract ? 1 : 0).First();
+            return null;
         }
-        static void Add(string key, Type t)
-        {
-            if (!s_typesByName.TryGetValue(key, out var l)) s_typesByName[key] = l = new List<Type>();
-            l.Add(t);
-        }
+
         static void LoadReferencedAssemblies()
         {
             var seen = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name));
             var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic));
             while (queue.Count > 0)
             {
-                var a = queue.Dequeue();
-                AssemblyName[] refs;
-                try { refs = a.GetReferencedAssemblies(); } catch { continue; }
-                foreach (var r in refs)
+                foreach (var r in queue.Dequeue().GetReferencedAssemblies())
                 {
-                    if (!seen.Add(r.Name)) continue;
-                    if (r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft") || r.Name == "netstandard" || r.Name == "mscorlib") continue;
+                    if (!seen.Add(r.Name) || r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft")) continue;
                     try { queue.Enqueue(Assembly.Load(r)); } catch { }
                 }
             }
@@ -153,13 +107,13 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> s_messageCache = new Dictionary<(Type, string, int), MethodInfo>();
 
         static bool IsEngineBase(Type t) => t == null || t == typeof(object) || t == typeof(Object) || t == typeof(Component)
-            || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject);
+            || t == typeof(Behaviour) || t == typeof(MonoBehaviour);
 
         /// <summary>
         /// The method a message of that name reaches: the most derived declaration, any access, walking base classes
         /// (engine base classes excluded). argc 1 accepts a parameterless method when no one-parameter one exists.
         /// </summary>
-        internal static MethodInfo FindMessage(Type type, string name, int argc)
+        static MethodInfo FindMessage(Type type, string name, int argc)
         {
             var key = (type, name, argc);
             if (s_messageCache.TryGetValue(key, out var cached)) return cached;
@@ -180,39 +134,14 @@ namespace UnityEngine
             return found;
         }
 
-        /// <summary>Calls a message; exceptions are logged. Returns whether the target has such a method.</summary>
-        internal static bool SendMessageTo(Object target, string name, object[] args)
+        /// <summary>Calls a message (a one-argument message may reach a parameterless method); exceptions are logged. Returns whether the target has such a method.</summary>
+        internal static bool SendMessageTo(Component target, string name, object[] args)
         {
             if (Object.IsNull(target)) return false;
             var m = FindMessage(target.GetType(), name, args?.Length ?? 0);
             if (m == null) return false;
-            Call(target, m, args);
+            Call(target, m, m.GetParameters().Length == 0 ? null : args);
             return true;
-        }
-
-        /// <summary>SendMessage semantics: a one-parameter method gets the value, else a parameterless one.</summary>
-        internal static bool SendMessageTo(Object target, string name, object value, bool withValue)
-        {
-            if (Object.IsNull(target)) return false;
-            var m = FindMessage(target.GetType(), name, withValue ? 1 : 0);
-            if (m == null) return false;
-            var ps = m.GetParameters();
-            object[] args = null;
-            if (ps.Length == 1) args = new[] { Coerce(value, ps[0].ParameterType) };
-            Call(target, m, args);
-            return true;
-        }
-
-        static object Coerce(object value, Type to)
-        {
-            if (value == null || to.IsInstanceOfType(value)) return value;
-            try
-            {
-                if (to.IsEnum) return value is string s ? Enum.Parse(to, s, true) : Enum.ToObject(to, value);
-                if (value is IConvertible) return Convert.ChangeType(value, to, System.Globalization.CultureInfo.InvariantCulture);
-            }
-            catch { }
-            return value;
         }
 
         static void Call(object target, MethodInfo m, object[] args)
@@ -223,48 +152,18 @@ namespace UnityEngine
         }
 
         // ---------------------------------------------------------------- lifecycle
-        internal static Component AddComponent(GameObject go, Type type, bool messages)
+        internal static Component AddComponent(GameObject go, Type type)
         {
             if (Object.IsNull(go)) throw new NullReferenceException("AddComponent on a destroyed GameObject");
-            if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
-            {
-                Debug.LogError($"AddComponent asking for invalid type {type}");
-                return null;
-            }
-            if (type == typeof(Transform)) return go.transform;
-            if (type == typeof(RectTransform)) return go.transform as RectTransform ?? ReplaceWithRectTransform(go);
-            if (type.IsDefined(typeof(DisallowMultipleComponent), true) && go.GetComponent(type) != null)
-            {
-                Debug.LogWarning($"Can't add component '{type.Name}' to {go.name} because it disallows multiple components of the same type.");
-                return null;
-            }
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && go.GetComponent(req) == null) AddComponent(go, req, messages);
             var c = (Component)CreateRaw(type);
             c.m_gameObject = go;
             go.m_components.Add(c);
             if (!go.m_isAsset && c is MonoBehaviour mb)
             {
                 s_behaviours.Add(mb);
-                if (messages && go.activeInHierarchy) AwakeAndEnable(mb);
+                if (go.activeInHierarchy) AwakeAndEnable(mb);
             }
             return c;
-        }
-
-        static RectTransform ReplaceWithRectTransform(GameObject go)
-        {
-            var old = go.m_transform;
-            var rt = new RectTransform { m_gameObject = go };
-            rt.CopyLocalFrom(old);
-            rt.m_parent = old.m_parent;
-            if (old.m_parent != null) old.m_parent.m_children[old.m_parent.m_children.IndexOf(old)] = rt;
-            foreach (var c in old.m_children) { c.m_parent = rt; rt.m_children.Add(c); }
-            old.m_children.Clear();
-            go.m_components[0] = rt;
-            go.m_transform = rt;
-            old.m_destroyed = true;
-            return rt;
         }
 
         static void AwakeAndEnable(MonoBehaviour mb)
@@ -321,30 +220,13 @@ namespace UnityEngine
             else if (!mb.m_enabled && mb.m_enableSent) { mb.m_enableSent = false; SendMessageTo(mb, "OnDisable", null); }
         }
 
-        // ---------------------------------------------------------------- destruction
-        internal static void QueueDestroy(Object obj, float delay)
-        {
-            s_pendingDestroys.Add(new PendingDestroy { obj = obj, due = Time.time + Math.Max(0f, delay) });
-        }
+        // ---------------------------------------------------------------- destruction (only GameObjects are destroyed in this game)
+        internal static void QueueDestroy(Object obj) => s_pendingDestroys.Add((GameObject)obj);
 
         internal static void DestroyNow(Object obj)
         {
-            if (Object.IsNull(obj)) return;
-            switch (obj)
-            {
-                case GameObject go: DestroyGameObject(go); break;
-                case Transform _: Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); break;
-                case Component c: DestroyComponent(c); break;
-                default:
-                    SendMessageTo(obj, "OnDestroy", null);
-                    obj.m_destroyed = true;
-                    break;
-            }
-        }
-
-        static void DestroyGameObject(GameObject go)
-        {
-            if (go.m_destroying) return;
+            var go = (GameObject)obj;
+            if (Object.IsNull(go) || go.m_destroying) return;
             var tree = Walk(go, true).ToList();
             foreach (var g in tree) g.m_destroying = true;
             if (!go.m_isAsset && go.activeInHierarchy) DeactivateTree(go);
@@ -362,70 +244,46 @@ namespace UnityEngine
             foreach (var c in g.m_components)
             {
                 c.m_destroyed = true;
-                if (c is MonoBehaviour mb) { StopAllCoroutines(mb); CancelInvoke(mb, null); }
+                if (c is MonoBehaviour mb) StopAllCoroutines(mb);
             }
             g.m_destroyed = true;
         }
 
-        static void DestroyComponent(Component c)
-        {
-            var go = c.m_gameObject;
-            if (c is MonoBehaviour mb && !go.m_isAsset)
-            {
-                StopAllCoroutines(mb);
-                CancelInvoke(mb, null);
-                if (mb.m_enableSent) { mb.m_enableSent = false; SendMessageTo(mb, "OnDisable", null); }
-                if (mb.m_awoken) SendMessageTo(mb, "OnDestroy", null);
-            }
-            go.m_components.Remove(c);
-            c.m_destroyed = true;
-        }
-
+        // Objects passed to Destroy during these destructions (from OnDestroy) go too.
         static void RunPendingDestroys()
         {
-            for (int guard = 0; guard < 100; guard++)
+            while (s_pendingDestroys.Count > 0)
             {
-                var due = s_pendingDestroys.Where(p => Time.time + Eps >= p.due).ToList();
-                if (due.Count == 0) return;
-                foreach (var p in due) s_pendingDestroys.Remove(p);
-                foreach (var p in due) DestroyNow(p.obj);
+                var due = s_pendingDestroys.ToArray();
+                s_pendingDestroys.Clear();
+                foreach (var go in due) DestroyNow(go);
             }
         }
 
         // ---------------------------------------------------------------- instantiation
-        internal static Object Instantiate(Object original, Transform parent)
+        internal static GameObject Instantiate(GameObject original, Transform parent)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            var srcGo = original as GameObject ?? (original as Component)?.gameObject;
-            if (srcGo == null)
-            {
-                var copy = (Object)CreateRaw(original.GetType());
-                CopyFields(original, copy, original.GetType(), new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<(Component src, Component dst)>();
-            var clone = CloneTree(srcGo, map, pairs);
+            var clone = CloneTree(original, map, pairs);
             foreach (var (s, d) in pairs)
             {
                 if (s is Behaviour sb) ((Behaviour)d).m_enabled = sb.m_enabled;
-                CopyFields(s, d, s.GetType(), map);
+                CopyFields(s, d, map);
             }
-            clone.name = srcGo.name + "(Clone)";
-            if (parent != null && !Object.IsNull(parent)) clone.m_transform.AttachInternal(parent);
+            clone.name = original.name + "(Clone)";
+            if (!Object.IsNull(parent)) clone.m_transform.AttachInternal(parent);
             else s_roots.Add(clone);
             foreach (var (_, d) in pairs) if (d is MonoBehaviour mb) s_behaviours.Add(mb);
             if (clone.activeInHierarchy) ActivateTree(clone);
-            return original is GameObject ? clone : (Object)map[original];
+            return clone;
         }
 
         static GameObject CloneTree(GameObject src, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
             var go = new GameObject(src.name, false, src.m_transform is RectTransform);
             go.m_activeSelf = src.m_activeSelf;
-            go.tag = src.tag;
-            go.layer = src.layer;
             go.m_transform.CopyLocalFrom(src.m_transform);
             map[src] = go;
             map[src.m_transform] = go.m_transform;
@@ -443,84 +301,48 @@ namespace UnityEngine
             return go;
         }
 
-        static bool IsUnityEvent(Type t)
-        {
-            for (; t != null && t != typeof(object); t = t.BaseType)
-                if (t.Namespace == "UnityEngine.Events" && t.Name.StartsWith("UnityEvent")) return true;
-            return false;
-        }
-
         /// <summary>
         /// Copies a component's state as Unity's serialization would: public and [SerializeField] fields of game
-        /// classes (and every field of the engine's own components), UnityEvents fresh per copy, delegates not copied,
-        /// references into the copied tree remapped, lists and arrays copied.
+        /// classes (and every field of the engine's own components); delegates and readonly fields (the UI events) are
+        /// not copied, so each copy keeps the fresh ones of its constructor; references into the copied tree remapped,
+        /// lists and arrays copied.
         /// </summary>
-        static void CopyFields(object src, object dst, Type type, Dictionary<object, object> map)
+        static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
         {
-            for (var t = type; !IsEngineBase(t); t = t.BaseType)
+            for (var t = src.GetType(); !IsEngineBase(t); t = t.BaseType)
             {
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (var f in t.GetFields(AllInstance))
                 {
-                    if (f.IsLiteral) continue;
-                    var ft = f.FieldType;
-                    if (typeof(Delegate).IsAssignableFrom(ft)) continue;
-                    var val = f.GetValue(src);
-                    if (IsUnityEvent(ft) || (val != null && IsUnityEvent(val.GetType())))
-                    {
-                        if (val == null) continue;
-                        var cur = f.GetValue(dst);
-                        if (cur == null || ReferenceEquals(cur, val) || cur.GetType() != val.GetType())
-                            try { f.SetValue(dst, CreateRaw(val.GetType())); } catch { }
-                        continue;
-                    }
-                    bool serialized = engine || f.Name.StartsWith("<")
-                        || (f.IsPublic && !f.IsNotSerialized && !f.IsInitOnly)
-                        || f.IsDefined(typeof(SerializeField), true);
-                    if (!serialized) continue;
-                    f.SetValue(dst, Remap(val, map));
+                    if (f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    bool serialized = engine || f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+                    if (serialized) f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
             }
         }
 
         static object Remap(object val, Dictionary<object, object> map)
         {
-            if (val == null) return null;
             if (val is Object o) return map.TryGetValue(o, out var m) ? m : o;
-            var vt = val.GetType();
-            if (vt.IsArray)
+            if (val is Array arr)
             {
-                var arr = (Array)val;
-                if (arr.Rank != 1) return arr.Clone();
-                var copy = Array.CreateInstance(vt.GetElementType(), arr.Length);
+                var copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
                 for (int i = 0; i < arr.Length; i++) copy.SetValue(Remap(arr.GetValue(i), map), i);
                 return copy;
             }
-            if (vt.IsGenericType)
+            if (val is IList list && val.GetType().IsGenericType)
             {
-                var def = vt.GetGenericTypeDefinition();
-                if (def == typeof(List<>))
-                {
-                    var list = (IList)CreateRaw(vt);
-                    foreach (var item in (IList)val) list.Add(Remap(item, map));
-                    return list;
-                }
-                if (def == typeof(Dictionary<,>))
-                {
-                    var d = (IDictionary)CreateRaw(vt);
-                    foreach (DictionaryEntry e in (IDictionary)val) d[e.Key] = Remap(e.Value, map);
-                    return d;
-                }
-                if (def == typeof(HashSet<>)) return Activator.CreateInstance(vt, val);
+                var copy = (IList)CreateRaw(val.GetType());
+                foreach (var item in list) copy.Add(Remap(item, map));
+                return copy;
             }
             return val;
         }
 
         // ---------------------------------------------------------------- coroutines
-        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
-            var co = new Coroutine { m_owner = mb, m_root = routine, m_methodName = methodName };
-            co.m_stack.Push(routine);
+            var co = new Coroutine { m_owner = mb, m_routine = routine };
             s_coroutines.Add(co);
             Advance(co);
             return co;
@@ -528,26 +350,18 @@ namespace UnityEngine
 
         static void Advance(Coroutine co)
         {
-            while (true)
-            {
-                if (co.m_finished) return;
-                if (co.m_stack.Count == 0) { Finish(co); return; }
-                var top = co.m_stack.Peek();
-                bool moved;
-                try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); Finish(co); return; }
-                if (co.m_finished) return;
-                if (!moved) { co.m_stack.Pop(); continue; }
-                var y = top.Current;
-                if (y is IEnumerator nested) { co.m_stack.Push(nested); continue; }
-                co.m_wait = y;
-                co.m_yieldFrame = Time.frameCount;
-                if (y is WaitForSeconds w) co.m_resumeTime = Time.time + w.m_Seconds;
-                return;
-            }
+            bool moved;
+            try { moved = co.m_routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); moved = false; }
+            if (co.m_finished) return;
+            if (!moved) { Finish(co); return; }
+            var y = co.m_routine.Current;
+            co.m_wait = y;
+            co.m_yieldFrame = Time.frameCount;
+            if (y is WaitForSeconds w) co.m_resumeTime = Time.time + w.m_Seconds;
         }
 
-        static void Finish(Coroutine co) { co.m_finished = true; co.m_stack.Clear(); co.m_wait = null; }
+        static void Finish(Coroutine co) { co.m_finished = true; co.m_wait = null; }
 
         static bool Ready(Coroutine co, bool endOfFrame)
         {
@@ -559,7 +373,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return Time.time + Eps >= co.m_resumeTime;
                 case AsyncOperation op: return op.isDone;
-                case Coroutine other: return other.m_finished;
                 default: return true;
             }
         }
@@ -579,21 +392,10 @@ namespace UnityEngine
         {
             if (routine == null) return;
             var mine = s_coroutines.Where(c => c.m_owner == (object)mb && !c.m_finished).ToList();
-            var exact = mine.Where(c => ReferenceEquals(c.m_root, routine)).ToList();
+            var exact = mine.Where(c => ReferenceEquals(c.m_routine, routine)).ToList();
             // A fresh enumerator of the same iterator method stops the running ones of that method.
-            if (exact.Count == 0) exact = mine.Where(c => c.m_root.GetType() == routine.GetType()).ToList();
+            if (exact.Count == 0) exact = mine.Where(c => c.m_routine.GetType() == routine.GetType()).ToList();
             foreach (var c in exact) Finish(c);
-        }
-        internal static void StopCoroutine(MonoBehaviour mb, Coroutine routine)
-        {
-            if (routine != null && routine.m_owner == (object)mb) Finish(routine);
-        }
-        internal static void StopCoroutine(MonoBehaviour mb, string methodName)
-        {
-            foreach (var c in s_coroutines.ToArray())
-                if (c.m_owner == (object)mb && !c.m_finished &&
-                    (c.m_methodName == methodName || c.m_root.GetType().Name.StartsWith("<" + methodName + ">")))
-                    Finish(c);
         }
         internal static void StopAllCoroutines(MonoBehaviour mb)
         {
@@ -601,31 +403,22 @@ namespace UnityEngine
         }
 
         // ---------------------------------------------------------------- Invoke
-        internal static void AddInvoke(MonoBehaviour mb, string name, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string name, float delay)
         {
-            if (Object.IsNull(mb)) return;
-            s_invokes.Add(new InvokeEntry { mb = mb, name = name, due = Time.time + delay, repeat = repeat });
+            s_invokes.Add(new InvokeEntry { mb = mb, name = name, due = Time.time + delay });
         }
-        internal static void CancelInvoke(MonoBehaviour mb, string name)
-        {
-            foreach (var e in s_invokes) if (e.mb == (object)mb && (name == null || e.name == name)) e.done = true;
-        }
-        internal static bool IsInvoking(MonoBehaviour mb, string name) =>
-            s_invokes.Any(e => !e.done && e.mb == (object)mb && (name == null || e.name == name));
 
         static void RunInvokes()
         {
             foreach (var e in s_invokes.ToArray())
             {
-                if (e.done) continue;
-                if (Object.IsNull(e.mb)) { e.done = true; continue; }
+                if (Object.IsNull(e.mb)) { s_invokes.Remove(e); continue; }
                 if (Time.time + Eps < e.due) continue;
-                if (e.repeat > 0f) e.due += e.repeat; else e.done = true;
+                s_invokes.Remove(e);
                 var m = FindMessage(e.mb.GetType(), e.name, 0);
                 if (m == null) Debug.LogError($"Trying to Invoke method: {e.mb.GetType().Name}.{e.name} couldn't be called.");
                 else Call(e.mb, m, null);
             }
-            s_invokes.RemoveAll(e => e.done);
         }
 
         // ---------------------------------------------------------------- scenes
@@ -651,15 +444,14 @@ namespace UnityEngine
                 {
                     s_sceneOps.Remove(s);
                     LoadSceneNow(s.name);
-                    s.op.SetDoneInternal();
+                    s.op.SetDone();
                 }
-                else s.op.SetProgressInternal(0.9f);
+                else s.op.SetProgress(0.9f);
             }
         }
 
         // ---------------------------------------------------------------- frame
         static bool ShouldRun(MonoBehaviour mb) => !mb.m_destroyed && mb.m_enabled && mb.m_awoken && mb.m_gameObject.activeInHierarchy;
-
 
         internal static void StepOne()
         {

@@ -1,20 +1,17 @@
 // Stand-in for Unity's UnityEngine.EventSystems handler interfaces (pointer down / up / click).
 namespace UnityEngine.EventSystems
 {
-    /// <summary>Base of every event handler interface.</summary>
-    public interface IEventSystemHandler { }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }

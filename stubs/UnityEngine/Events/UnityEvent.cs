@@ -1,39 +1,33 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEvent and UnityEvent<T0>.
-using System;
+// Stand-in for Unity's UnityEngine.Events.UnityEvent and UnityEvent<T0> (Object.Instantiate gives each copy fresh ones).
+using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    [Serializable]
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
-        public UnityEvent() { }
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
 
-        public void AddListener(UnityAction call) { AddDelegate(call); }
-
-        public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
+        public void AddListener(UnityAction call) { listeners.Add(call); }
 
         /// <summary>Calls every listener, over a copy of the list taken when Invoke starts.</summary>
         public void Invoke()
         {
-            foreach (Delegate d in Snapshot())
-                ((UnityAction)d)();
+            foreach (UnityAction call in listeners.ToArray())
+                call();
         }
     }
 
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
-        public UnityEvent() { }
+        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
-        public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
-
-        public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
+        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 
         /// <summary>Calls every listener with the argument, over a copy of the list taken when Invoke starts.</summary>
         public void Invoke(T0 arg0)
         {
-            foreach (Delegate d in Snapshot())
-                ((UnityAction<T0>)d)(arg0);
+            foreach (UnityAction<T0> call in listeners.ToArray())
+                call(arg0);
         }
     }
 }

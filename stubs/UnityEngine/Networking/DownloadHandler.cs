@@ -1,43 +1,22 @@
-// Stand-in for Unity's UnityEngine.Networking.DownloadHandler and DownloadHandlerBuffer (the bytes and text a request received).
-using System;
+// Stand-in for Unity's UnityEngine.Networking.DownloadHandler (the text a request received).
 using System.Text;
 
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
-        private byte[] received;
-
-        /// <summary>The received bytes; null when nothing was received.</summary>
-        public byte[] data
-        {
-            get { return received; }
-        }
+        internal byte[] data;
 
         /// <summary>The received bytes as UTF-8 text (without a byte order mark); null when nothing was received.</summary>
         public string text
         {
             get
             {
-                if (received == null)
+                if (data == null)
                     return null;
-                int skip = received.Length >= 3 && received[0] == 0xEF && received[1] == 0xBB && received[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(received, skip, received.Length - skip);
+                int skip = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-
-        public bool isDone { get; internal set; }
-
-        internal void SetData(byte[] bytes)
-        {
-            received = bytes;
-        }
-
-        public virtual void Dispose() { }
-    }
-
-    public sealed class DownloadHandlerBuffer : DownloadHandler
-    {
-        public DownloadHandlerBuffer() { }
     }
 }

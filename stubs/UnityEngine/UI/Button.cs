@@ -1,39 +1,22 @@
 // Stand-in for Unity's UnityEngine.UI.Button.
-using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : MonoBehaviour, IPointerClickHandler
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-            public ButtonClickedEvent() { }
-        }
+        public class ButtonClickedEvent : UnityEvent { }
 
-        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
+        public bool interactable = true;
 
-        /// <summary>A left click (or a tap) invokes onClick when the button is active, enabled and interactable.</summary>
-        public virtual void OnPointerClick(PointerEventData eventData)
+        /// <summary>A click (or a tap) invokes onClick when the button is active, enabled and interactable.</summary>
+        public void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-                return;
-            Press();
-        }
-
-        private void Press()
-        {
-            if (!IsActive() || !IsInteractable())
-                return;
-            m_OnClick.Invoke();
+            if (isActiveAndEnabled && interactable)
+                onClick.Invoke();
         }
     }
 }

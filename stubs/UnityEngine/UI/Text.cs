@@ -1,22 +1,15 @@
 // Stand-in for Unity's UnityEngine.UI.Text (legacy UI text).
 namespace UnityEngine.UI
 {
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
-        [SerializeField] protected string m_Text = string.Empty;
-        [SerializeField] private int m_FontSize = 14;
+        private string m_Text = string.Empty;
 
         /// <summary>The shown string; null is stored as "", as Unity does.</summary>
-        public virtual string text
+        public string text
         {
             get { return m_Text; }
             set { m_Text = value ?? string.Empty; }
-        }
-
-        public int fontSize
-        {
-            get { return m_FontSize; }
-            set { m_FontSize = value; }
         }
     }
 }
