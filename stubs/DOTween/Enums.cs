@@ -3,17 +3,9 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    // Unset falls back to DOTween's default ease, OutQuad.
-    public enum Ease
-    {
-        Unset, Linear,
-        InSine, OutSine, InOutSine,
-        InQuad, OutQuad, InOutQuad,
-        InCubic, OutCubic, InOutCubic,
-        InBack, OutBack, InOutBack
-    }
+    public enum Ease { OutQuad, Linear, InOutQuad }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast }
 }

@@ -35,43 +35,26 @@ namespace DG.Tweening
 
         /// <summary>
         /// Tweens the euler angles. Fast takes the shorter way round on each axis (so a full turn of -360 does not move,
-        /// as in DOTween), FastBeyond360 goes to the given angles, the AxisAdd modes add them to the current ones.
+        /// as in DOTween).
         /// </summary>
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
             V4 given = Tween.V(endValue);
             return new Tweener(target, () => Tween.V(target.localEulerAngles), v => target.localEulerAngles = Tween.V3(v),
-                given, duration, s =>
-                {
-                    if (mode == RotateMode.WorldAxisAdd || mode == RotateMode.LocalAxisAdd) return s + given;
-                    if (mode == RotateMode.FastBeyond360) return given;
-                    return new V4(s.X + Shortest(given.X - s.X), s.Y + Shortest(given.Y - s.Y), s.Z + Shortest(given.Z - s.Z), 0f);
-                });
+                given, duration, s => new V4(s.X + Shortest(given.X - s.X), s.Y + Shortest(given.Y - s.Y), s.Z + Shortest(given.Z - s.Z), 0f));
         }
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
-        {
-            return FadeGraphic(target, endValue, duration);
-        }
-
-        internal static Tweener FadeGraphic(Graphic target, float endValue, float duration)
         {
             return new Tweener(target, () => new V4(target.color.a, 0f, 0f, 0f),
                 v => { Color c = target.color; c.a = v.X; target.color = c; },
                 new V4(endValue, 0f, 0f, 0f), duration);
         }
 
-        internal static Tweener ColorGraphic(Graphic target, Color endValue, float duration)
-        {
-            return new Tweener(target, () => { Color c = target.color; return new V4(c.r, c.g, c.b, c.a); },
-                v => target.color = new Color(v.X, v.Y, v.Z, v.W),
-                new V4(endValue.r, endValue.g, endValue.b, endValue.a), duration);
-        }
-
         /// <summary>Kills every tween whose target is this component; returns how many.</summary>
-        public static int DOKill(this Component target, bool complete = false)
+        public static int DOKill(this Component target)
         {
-            return Tween.KillTargetTweens(target, complete);
+            return Tween.KillTargetTweens(target);
         }
 
         private static float Shortest(float delta)
@@ -106,12 +89,6 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
             if (t != null) t.ease = ease;
-            return t;
-        }
-
-        public static T SetId<T>(this T t, object id) where T : Tween
-        {
-            if (t != null) t.id = id;
             return t;
         }
 

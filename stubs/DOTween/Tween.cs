@@ -15,8 +15,7 @@ namespace DG.Tweening
         private static readonly List<Tween> running = new List<Tween>();
         private static bool hooked;
 
-        public object id;
-        public object target;
+        internal readonly object target;
 
         internal float duration;
         internal float delay;
@@ -57,12 +56,9 @@ namespace DG.Tweening
 
         internal bool active { get { return alive; } }
 
-        public bool IsPlaying() { return alive && playing; }
-
-        public void Kill(bool complete = false)
+        public void Kill()
         {
             if (!alive) return;
-            if (complete) Complete();
             alive = false;
             playing = false;
             running.Remove(this);
@@ -72,8 +68,6 @@ namespace DG.Tweening
 
         public void Play() { if (alive) playing = true; }
 
-        public void PlayForward() { if (!alive) return; backwards = false; playing = true; }
-
         public void PlayBackwards()
         {
             if (!alive || !started) return;
@@ -81,30 +75,17 @@ namespace DG.Tweening
             playing = true;
         }
 
-        public void Restart(bool includeDelay = true)
+        /// <summary>Back to the start, delay included, and playing.</summary>
+        public void Restart()
         {
             if (!alive) return;
-            GoToStart(includeDelay);
-            playing = true;
-        }
-
-        public void Rewind(bool includeDelay = true)
-        {
-            if (!alive) return;
-            GoToStart(includeDelay);
-            playing = false;
-        }
-
-        public void Complete()
-        {
-            if (!alive || complete) return;
-            if (!started) Startup();
             backwards = false;
-            delayLeft = 0f;
-            if (loops > 0) loop = loops - 1;
-            position = duration;
-            if (!Apply()) return;
-            Finish();
+            complete = false;
+            loop = 0;
+            position = 0f;
+            delayLeft = delay;
+            if (started) Apply();
+            playing = true;
         }
 
         // ---- settings used by the chain extensions ----
@@ -175,7 +156,6 @@ namespace DG.Tweening
                 if (!Apply()) return;
                 if (loops >= 0 && loop + 1 >= loops) { Finish(); return; }
                 loop++;
-                if (loopType == LoopType.Incremental) { V4 change = end - start; start += change; end += change; }
                 position = over;
                 Call(onStepComplete);
                 if (duration <= 0f && loops < 0) break;
@@ -197,7 +177,6 @@ namespace DG.Tweening
                     return;
                 }
                 loop--;
-                if (loopType == LoopType.Incremental) { V4 change = end - start; start -= change; end -= change; }
                 position += duration;
             }
             Apply();
@@ -208,22 +187,6 @@ namespace DG.Tweening
             started = true;
             start = getter();
             end = endFor != null ? endFor(start) : given;
-        }
-
-        private void GoToStart(bool includeDelay)
-        {
-            if (started && loopType == LoopType.Incremental && loop > 0)
-            {
-                V4 change = end - start;
-                start -= change * loop;
-                end -= change * loop;
-            }
-            backwards = false;
-            complete = false;
-            loop = 0;
-            position = 0f;
-            delayLeft = includeDelay ? delay : 0f;
-            if (started) Apply();
         }
 
         private void Finish()
@@ -261,31 +224,13 @@ namespace DG.Tweening
             catch (Exception ex) { Debug.LogException(ex); }
         }
 
-        internal static float Evaluate(Ease ease, float t)
+        private static float Evaluate(Ease ease, float t)
         {
-            const float s = 1.70158f;
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1f);
-                case Ease.InQuad: return t * t;
                 case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: { float u = t - 1f; return u * u * u + 1f; }
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : (t - 1f) * (2f * t - 2f) * (2f * t - 2f) + 1f;
-                case Ease.InBack: return t * t * ((s + 1f) * t - s);
-                case Ease.OutBack: { float u = t - 1f; return u * u * ((s + 1f) * u + s) + 1f; }
-                case Ease.InOutBack:
-                {
-                    const float s2 = s * 1.525f;
-                    float u = t * 2f;
-                    if (u < 1f) return 0.5f * (u * u * ((s2 + 1f) * u - s2));
-                    u -= 2f;
-                    return 0.5f * (u * u * ((s2 + 1f) * u + s2) + 2f);
-                }
-                default: return t * (2f - t);   // OutQuad, Unset
+                default: return t * (2f - t);   // OutQuad, DOTween's default
             }
         }
 
@@ -295,12 +240,12 @@ namespace DG.Tweening
 
         internal static Vector3 V3(V4 v) { return new Vector3(v.X, v.Y, v.Z); }
 
-        internal static int KillTargetTweens(object target, bool complete)
+        internal static int KillTargetTweens(object target)
         {
             int count = 0;
             foreach (Tween t in running.ToArray())
             {
-                if (t.alive && ReferenceEquals(t.target, target)) { t.Kill(complete); count++; }
+                if (t.alive && ReferenceEquals(t.target, target)) { t.Kill(); count++; }
             }
             return count;
         }

@@ -9,12 +9,11 @@ using UnityEngine;
 /// <summary>
 /// The file holds one JSON object: each key maps to {"__type": type name, "value": value}, as Easy Save writes it.
 /// The keys are cached in memory per folder; the cache is dropped on StandIn.OnReset and whenever
-/// Application.persistentDataPath changes. Every Save and DeleteKey rewrites the file.
+/// Application.persistentDataPath changes. Every Save rewrites the file.
 /// </summary>
 public static class ES3
 {
     private const string FileName = "SaveFile.es3";
-    private static readonly object gate = new object();
     private static Dictionary<string, JToken> cache;
     private static string cacheFolder;
 
@@ -26,64 +25,35 @@ public static class ES3
 
     static ES3()
     {
-        StandIn.OnReset += () => { lock (gate) { cache = null; cacheFolder = null; } };
+        StandIn.OnReset += () => { cache = null; cacheFolder = null; };
     }
 
     public static void Save<T>(string key, T value)
     {
-        lock (gate)
-        {
-            Dictionary<string, JToken> keys = Keys();
-            JObject entry = new JObject();
-            entry["__type"] = typeof(T).FullName;
-            entry["value"] = value == null ? JValue.CreateNull() : JToken.FromObject(value, serializer);
-            keys[key] = entry;
-            Write();
-        }
+        JObject entry = new JObject();
+        entry["__type"] = typeof(T).FullName;
+        entry["value"] = value == null ? JValue.CreateNull() : JToken.FromObject(value, serializer);
+        Keys()[key] = entry;
+        Write();
     }
 
     /// <summary>Throws KeyNotFoundException when the key is not in the file, as Easy Save does.</summary>
     public static T Load<T>(string key)
     {
-        lock (gate)
-        {
-            JToken entry;
-            if (!Keys().TryGetValue(key, out entry))
-                throw new KeyNotFoundException("Key \"" + key + "\" was not found in file \"" + FileName + "\".");
-            return entry["value"].ToObject<T>(serializer);
-        }
-    }
-
-    public static T Load<T>(string key, T defaultValue)
-    {
-        lock (gate)
-        {
-            JToken entry;
-            return Keys().TryGetValue(key, out entry) ? entry["value"].ToObject<T>(serializer) : defaultValue;
-        }
+        JToken entry;
+        if (!Keys().TryGetValue(key, out entry))
+            throw new KeyNotFoundException("Key \"" + key + "\" was not found in file \"" + FileName + "\".");
+        return entry["value"].ToObject<T>(serializer);
     }
 
     public static bool KeyExists(string key)
     {
-        lock (gate) return Keys().ContainsKey(key);
-    }
-
-    public static void DeleteKey(string key)
-    {
-        lock (gate)
-        {
-            if (Keys().Remove(key)) Write();
-        }
-    }
-
-    private static string Folder()
-    {
-        return Application.persistentDataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "save");
+        return Keys().ContainsKey(key);
     }
 
     private static Dictionary<string, JToken> Keys()
     {
-        string folder = Folder();
+        string folder = Application.persistentDataPath;
         if (cache != null && cacheFolder == folder) return cache;
         cache = new Dictionary<string, JToken>();
         cacheFolder = folder;
