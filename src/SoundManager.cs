@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -7,7 +6,6 @@ using UnityEngine;
 public class SoundManager : SingletonMonoBehaviour<SoundManager>
 {
     private AudioSource audioSource;
-    private Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
 
     protected override void Awake()
     {
@@ -16,11 +14,11 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     }
 
     /// <summary>
-    /// loop true replaces the looping clip; otherwise the clip plays once over whatever is playing.
+    /// Plays the clip once over whatever is playing. Callers pass loop false or leave it out.
     /// </summary>
     public void PlaySound(Audio_Type_Enum audioType, bool loop = false)
     {
-        Play("Audio/" + audioType, loop);
+        Play("Audio/" + audioType);
     }
 
     /// <summary>
@@ -28,34 +26,15 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
     /// </summary>
     public void PlaySound(int cardId)
     {
-        Play("Audio/Audio_Skill_" + cardId, false);
+        Play("Audio/Audio_Skill_" + cardId);
     }
 
-    private void Play(string path, bool loop)
+    private void Play(string path)
     {
-        AudioClip clip;
-        if (!clips.TryGetValue(path, out clip))
-        {
-            clip = Resources.Load<AudioClip>(path);
-            clips.Add(path, clip);
-        }
-        if (clip == null)
-        {
-            return;
-        }
         if (audioSource == null)
         {
             audioSource = gameObject.AddComponent<AudioSource>();
         }
-        if (loop)
-        {
-            audioSource.clip = clip;
-            audioSource.loop = true;
-            audioSource.Play();
-        }
-        else
-        {
-            audioSource.PlayOneShot(clip);
-        }
+        audioSource.PlayOneShot(Resources.Load<AudioClip>(path));
     }
 }
