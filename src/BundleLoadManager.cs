@@ -4,8 +4,7 @@ using UnityEngine;
 namespace Nova.Manager
 {
     /// <summary>
-    /// Loads assets from Resources; each load gets a loader id. A prefab is handed out as a new
-    /// instance.
+    /// Loads prefabs from Resources; each load gets a loader id and hands out a new instance.
     /// </summary>
     public class BundleLoadManager : Singleton<BundleLoadManager>
     {
@@ -20,49 +19,49 @@ namespace Nova.Manager
         /// </summary>
         public static int index;
 
-        private Dictionary<int, Object> loaders = new Dictionary<int, Object>();
+        private Dictionary<int, GameObject> loaders = new Dictionary<int, GameObject>();
 
         public LoadData Load(string path)
         {
-            Object asset = Resources.Load<GameObject>(path);
-            if (asset == null)
+            GameObject instance = null;
+            GameObject prefab = Resources.Load<GameObject>(path);
+            if (prefab == null)
             {
-                asset = Resources.Load<Object>(path);
+                Debug.LogError("BundleLoadManager: prefab not found: " + path);
             }
-            if (asset == null)
+            else
             {
-                Debug.LogError("BundleLoadManager: asset not found: " + path);
-            }
-            else if (asset is GameObject)
-            {
-                GameObject instance = Object.Instantiate((GameObject)asset);
+                instance = Object.Instantiate(prefab);
                 // Named after the last path segment instead of "(Clone)", so it matches the pool
                 // name it is later pushed under.
                 instance.name = path.Substring(path.LastIndexOf('/') + 1);
-                asset = instance;
             }
             LoadData loadData = new LoadData();
-            loadData.assets = asset;
+            loadData.assets = instance;
             loadData.loaderId = index++;
-            loaders[loadData.loaderId] = asset;
+            loaders[loadData.loaderId] = instance;
             return loadData;
         }
 
         /// <summary>
-        /// Forgets the loader and destroys the instance it handed out, and any pooled instance
-        /// under that id (ids are shared with spawns that instantiate on their own).
+        /// Forgets the loader and destroys its one instance: the one Load handed out, else the one
+        /// pooled under that id (ids are shared with spawns that instantiate on their own).
         /// </summary>
         public void ReleaseLoader(int loaderId)
         {
-            LoaderPoolManager.Get().Release(loaderId);
-            Object asset;
-            if (loaders.TryGetValue(loaderId, out asset))
+            Transform pooled = LoaderPoolManager.Get().Release(loaderId);
+            GameObject instance;
+            if (loaders.TryGetValue(loaderId, out instance))
             {
                 loaders.Remove(loaderId);
-                if (asset is GameObject && asset != null)
-                {
-                    Object.Destroy(asset);
-                }
+            }
+            else if (pooled != null)
+            {
+                instance = pooled.gameObject;
+            }
+            if (instance != null)
+            {
+                Object.Destroy(instance);
             }
         }
     }

@@ -70,24 +70,24 @@ namespace Nova.Manager
         }
 
         /// <summary>
-        /// Drops and destroys the pooled instance of that loader id, if any.
+        /// Drops the pooled instance of that loader id from its pool and returns it, or null when
+        /// none is pooled. The caller destroys it.
         /// </summary>
-        public void Release(int loaderId)
+        public Transform Release(int loaderId)
         {
             foreach (List<PoolItem> pool in pools.Values)
             {
-                for (int i = pool.Count - 1; i >= 0; i--)
+                for (int i = 0; i < pool.Count; i++)
                 {
                     if (pool[i].loaderId == loaderId)
                     {
-                        if (pool[i].transform != null)
-                        {
-                            Object.Destroy(pool[i].transform.gameObject);
-                        }
+                        Transform transform = pool[i].transform;
                         pool.RemoveAt(i);
+                        return transform;
                     }
                 }
             }
+            return null;
         }
 
         /// <summary>
