@@ -229,7 +229,6 @@ public class BaseView : MonoBehaviour
         CloseView();
         stateVersion++;
         UnregisterActions();
-        Singleton<UIManager>.Get().RemoveView(this);
         Object.DestroyImmediate(gameObject);
     }
 

@@ -21,8 +21,6 @@ public class UIManager : Singleton<UIManager>
         UIData = Resources.Load<UIData>("Data/data_ui");
         uiRoot = GameObject.Find("UIRoot").transform;
         UICamera = GameObject.Find("UICamera").GetComponent<Camera>();
-        // Views cached by an earlier start belong to a world that is gone.
-        cacheViews.Clear();
         CreateView(UI_Type_Enum.E_Loading);
     }
 
@@ -87,18 +85,6 @@ public class UIManager : Singleton<UIManager>
         if (!views.Contains(view))
         {
             views.Add(view);
-        }
-    }
-
-    /// <summary>
-    /// Drops a view that is destroyed for good.
-    /// </summary>
-    public void RemoveView(BaseView view)
-    {
-        List<BaseView> views;
-        if (cacheViews.TryGetValue(view.UIType, out views))
-        {
-            views.Remove(view);
         }
     }
 
