@@ -31,7 +31,7 @@ public class BaseView : MonoBehaviour
     private List<BaseViewAction> actions = new List<BaseViewAction>();
 
     /// <summary>
-    /// Bumped on every open and close, so a pending hide from an earlier close is dropped.
+    /// Bumped on every Open and close, so a pending hide from an earlier close is dropped.
     /// </summary>
     private int stateVersion;
 
@@ -131,10 +131,7 @@ public class BaseView : MonoBehaviour
     {
         stateVersion++;
         transform.SetAsLastSibling();
-        if (!gameObject.activeSelf)
-        {
-            gameObject.SetActive(true);
-        }
+        gameObject.SetActive(true);
         isShowing = true;
         foreach (DG.Tweening.DOTweenAnimation animation in GetPopAnimations())
         {
@@ -148,7 +145,6 @@ public class BaseView : MonoBehaviour
     /// </summary>
     public void OpenWithoutInit()
     {
-        stateVersion++;
         isShowing = true;
     }
     #endregion
@@ -276,20 +272,12 @@ public class BaseView : MonoBehaviour
 
     #region 事件
     /// <summary>
-    /// Creates the named BaseViewAction (simple type name in this assembly) for this view and
-    /// registers its notifications.
+    /// Creates the named BaseViewAction (a type of this assembly in the global namespace) for this
+    /// view and registers its notifications.
     /// </summary>
     protected void RegisterAction(string actionTypeName)
     {
-        System.Type actionType = null;
-        foreach (System.Type type in typeof(BaseView).Assembly.GetTypes())
-        {
-            if (type.Name == actionTypeName && typeof(BaseViewAction).IsAssignableFrom(type) && !type.IsAbstract)
-            {
-                actionType = type;
-                break;
-            }
-        }
+        System.Type actionType = typeof(BaseView).Assembly.GetType(actionTypeName);
         if (actionType == null)
         {
             Debug.LogError(string.Format("{0}: action type \"{1}\" not found", GetType().Name, actionTypeName));
