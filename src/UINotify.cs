@@ -5,43 +5,34 @@ using System.Collections.Generic;
 /// </summary>
 public class UINotify : Singleton<UINotify>
 {
-    private List<BaseViewAction> actions = new List<BaseViewAction>();
-    private Dictionary<BaseViewAction, List<UIEvent>> notifications = new Dictionary<BaseViewAction, List<UIEvent>>();
+    private List<(BaseViewAction action, List<UIEvent> events)> actions = new List<(BaseViewAction action, List<UIEvent> events)>();
 
+    /// <summary>
+    /// Each view registers a new action once, when it is bound.
+    /// </summary>
     public void RegisterAction(BaseViewAction action)
     {
-        if (action == null || notifications.ContainsKey(action))
-        {
-            return;
-        }
-        List<UIEvent> events = action.RegisterNotifications() ?? new List<UIEvent>();
-        notifications.Add(action, events);
-        actions.Add(action);
+        actions.Add((action, action.RegisterNotifications()));
     }
 
     public void UnregisterAction(BaseViewAction action)
     {
-        if (action == null)
-        {
-            return;
-        }
-        notifications.Remove(action);
-        actions.Remove(action);
+        actions.RemoveAll(registered => registered.action == action);
     }
 
     /// <summary>
-    /// Handlers run at once, over a copy of the list, since they may open and close views.
+    /// Handlers run at once, over a copy of the list, since they may open and close views; an
+    /// action unregistered meanwhile is skipped.
     /// </summary>
     public void SendNotification(UIEvent name, params object[] data)
     {
         NotificationData notificationData = new NotificationData(name, data);
-        List<BaseViewAction> copy = new List<BaseViewAction>(actions);
+        var copy = new List<(BaseViewAction action, List<UIEvent> events)>(actions);
         for (int i = 0; i < copy.Count; i++)
         {
-            List<UIEvent> events;
-            if (notifications.TryGetValue(copy[i], out events) && events.Contains(name))
+            if (copy[i].events.Contains(name) && actions.Contains(copy[i]))
             {
-                copy[i].HandleNotification(notificationData);
+                copy[i].action.HandleNotification(notificationData);
             }
         }
     }
