@@ -145,26 +145,4 @@ public class GuideTests
         Assert.True(World.Visible("guidepanel/mask"));
         Assert.True(World.Visible("battlepanel/mid/enemy2"));
     }
-
-    [Fact]
-    public void QuittingMidGuideRestartsItsBlock()
-    {
-        using World w = new World();
-        SaveAtStep(w, 9);
-        Assert.Equal(6, World.Data.GuideIndex);
-        Assert.Equal(new[] { -1, -1, -1 }, World.Data.DinosaurCardSlot);
-        Assert.True(World.Visible("guidepanel/step6/btn"));
-        Assert.False(World.Visible("cardpackagepanel"));
-
-        SaveAtStep(w, 17);
-        Assert.Equal(14, World.Data.GuideIndex);
-        Assert.True(World.Visible("guidepanel/step14/btn"));
-
-        SaveAtStep(w, 3);
-        Assert.Equal(0, World.Data.GuideIndex);
-        Assert.Equal(100, World.Data.Coin);
-        Assert.Equal(0, World.Data.DinosaurCardCount.Sum());
-        Assert.True(World.Visible("guidepanel/step0/btn"));
-        Assert.True(World.Visible("cardpackagepanel/root/items"));
-    }
 }

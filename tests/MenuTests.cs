@@ -203,13 +203,17 @@ public class MenuTests
         World.Data.GuideIndex = 3; World.Data.Coin = 5000; World.Data.DinosaurCardCount[4] = 2;
         w.Restart();
         Assert.Equal((0, 100, 0), (World.Data.GuideIndex, World.Data.Coin, World.Data.DinosaurCardCount[4]));
+        Assert.True(World.Visible("guidepanel/step0/btn") && World.Visible("cardpackagepanel/root/items"));
         World.Data.GuideIndex = 12; World.Data.DinosaurCardCount[4] = 2; World.Data.DinosaurCardSlot = new List<int> { 4, 4, 4 };
         w.Restart();
         Assert.Equal((6, 2), (World.Data.GuideIndex, World.Data.DinosaurCardCount[4]));
         Assert.Equal(new List<int> { -1, -1, -1 }, World.Data.DinosaurCardSlot);
+        Assert.True(World.Visible("guidepanel/step6/btn"));
+        Assert.False(World.Visible("cardpackagepanel"));
         World.Data.GuideIndex = 18;
         w.Restart();
         Assert.Equal(14, World.Data.GuideIndex);
+        Assert.True(World.Visible("guidepanel/step14/btn"));
         World.Data.GuideIndex = 23;
         World.Data.StoreRefreshTime = World.Data.LotteryTime = World.Data.SignInRewardTime = Today - 1;
         World.Data.StoreRefreshTimes = 2; World.Data.LotteryTimes = 3; World.Data.FreeLottery = false;
