@@ -159,6 +159,7 @@ public class MenuTests
         UnityEngine.Random.InitState(7);
         using World w = new World();
         string head = Sprite("menupanel/top/namebase/namebar/head");
+        string name = World.Text("menupanel/top/namebase/namebar/name");
         DataManager d = World.Data;
         DateTime gift = new DateTime(2020, 5, 6, 7, 8, 9);
         d.GuideIndex = 30; d.Coin = 777; d.StoreRefreshTime = Today; d.StoreRefreshTimes = 3;
@@ -175,6 +176,7 @@ public class MenuTests
         w.Restart();
         d = World.Data;
         Assert.Equal(head, Sprite("menupanel/top/namebase/namebar/head"));
+        Assert.Equal(name, World.Text("menupanel/top/namebase/namebar/name"));
         Assert.Equal((30, 777, 3, 4, false), (d.GuideIndex, d.Coin, d.StoreRefreshTimes, d.LotteryTimes, d.FreeLottery));
         Assert.Equal(new[] { 1, 2, 3, 4 }, d.StoreCardId);
         Assert.Equal(new[] { true, false, true, false }, d.StoreCardSoldOut);

@@ -13,17 +13,4 @@ public class StartTests
         Assert.True(World.Visible("guidepanel/step0/btn"));
         Assert.Null(World.Find("loadingpanel"));
     }
-
-    [Fact]
-    public void QuitSavesAndNextStartLoadsIt()
-    {
-        using World w = new World();
-        string name = World.Text("menupanel/top/namebase/namebar/name");
-        World.Data.GuideIndex = 24;
-        World.Data.Coin = 1234;
-        w.Restart();
-        Assert.Equal("1,234", World.Text("menupanel/top/goldbar/gold"));
-        Assert.Equal(name, World.Text("menupanel/top/namebase/namebar/name"));
-        Assert.Null(World.Find("guidepanel"));
-    }
 }
