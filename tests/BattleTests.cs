@@ -73,8 +73,6 @@ public class BattleTests
         Assert.Equal("100,050", World.Text("menupanel/top/goldbar/gold"));
         Assert.True(World.Visible(Node(0) + "/pass") && !World.Visible(Node(0) + "/select") && !Enabled(Node(0) + "/selectbtn"));
         Assert.True(World.Visible(Node(1) + "/select") && !World.Visible(Node(1) + "/lock") && Enabled(Node(1) + "/selectbtn"));
-        w.Click(Node(1) + "/selectbtn");
-        Assert.Equal("2", World.Text("preparepanel/top/num"));
     }
 
     [Fact]

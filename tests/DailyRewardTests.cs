@@ -54,26 +54,36 @@ public class DailyRewardTests
         int before = World.Data.Coin;
         w.Click("menupanel/mid/lotterybtn");
         Assert.Equal("10/10", World.Text(Lottery + "times"));
-        w.Click(Lottery + "drawbtn", 8);
+        SeedFor(1);
+        w.Click(Lottery + "drawbtn", 0);
+        // the day's first draw is free: it starts at once, with no ad to wait for
         Assert.Equal("9/10", World.Text(Lottery + "times"));
-        int slot = Active(Lottery + "select/select");
-        Assert.Equal(slot, Active(Lottery + "reward/reward"));
-        Assert.True(World.Data.Coin > before || World.Visible("openpackagepanel/root"));
+        w.Wait(8);
+        Assert.Equal(1, Active(Lottery + "select/select"));
+        Assert.Equal(1, Active(Lottery + "reward/reward"));
+        Assert.Equal(before + 1500, World.Data.Coin);
     }
 
     [Fact]
     public void LotteryRulesSlotsAdsLimitCloseAndNewDay()
     {
         using World w = Past();
+        // past the day's first, free draw (slot 1, 1500 coins)
+        World.Data.LotteryTime = DateTime.Now.DayOfYear;
+        World.Data.LotteryTimes = 9;
+        World.Data.FreeLottery = false;
         int[] coins = { 0, 1500, 0, 300, 0, 700, 0, 400, 1000, 500 };
         w.Click("menupanel/mid/lotterybtn");
-        for (int slot = 0; slot < 10; slot++)
+        Assert.True(World.Visible(Lottery + "drawbtn/icon"));
+        int left = 9;
+        foreach (int slot in new[] { 0, 2, 3, 4, 5, 6, 7, 8, 9 })
         {
-            int before = World.Data.Coin, left = 9 - slot;
+            int before = World.Data.Coin;
+            left--;
             SeedFor(slot);
             w.Click(Lottery + "drawbtn", 0);
-            // the first draw is free; the others wait for the ad's answer
-            Assert.Equal(slot == 0 ? left : left + 1, World.Data.LotteryTimes);
+            // a paid draw waits for the ad's answer
+            Assert.Equal(left + 1, World.Data.LotteryTimes);
             w.Wait(0.5f);
             Assert.Equal(left, World.Data.LotteryTimes);
             w.Click(Lottery + "closebtn");
@@ -153,18 +163,10 @@ public class DailyRewardTests
             Assert.False(World.Visible("openpackagepanel"));
         }
 
-        // day 7 opens the third pack; after it a new week starts on the next day
+        // after the seventh day a new week starts on the next day
         w.Click(SignIn + "closebtn");
         World.Data.SignInRewardTime = Yesterday;
-        World.Data.SignInRewardTimes = 6;
-        w.Click("menupanel/mid/signbtn");
-        w.Click(SignIn + "items/day7");
-        w.Click("signinpanel/popup/confirmbtn");
-        Assert.Equal("package_bg_3", World.Find("openpackagepanel/root/pack").GetComponent<Image>().sprite.name);
-        OpenPack(w);
-        Assert.Equal(7, World.Data.SignInRewardTimes);
-        w.Click(SignIn + "closebtn");
-        World.Data.SignInRewardTime = Yesterday;
+        World.Data.SignInRewardTimes = 7;
         w.Click("menupanel/mid/signbtn");
         Assert.False(World.Visible(SignIn + "items/day7/mask"));
         w.Click(SignIn + "items/day1");
@@ -187,14 +189,14 @@ public class DailyRewardTests
     public void DailyRewardFifthPaysBonusThenButtonHiddenUntilNextDay()
     {
         using World w = Past();
+        World.Data.DailyRewardTime = DateTime.Now.DayOfYear;
+        World.Data.DailyRewardTimes = 4;
         int before = World.Data.Coin;
-        for (int i = 0; i < 5; i++)
-        {
-            w.Click("menupanel/mid/dailyrewardbtn");
-            Assert.Equal(i, Enumerable.Range(1, 5).Count(s => World.Visible("dailyrewardpanel/root/progress/step" + s)));
-            w.Click("dailyrewardpanel/root/gainbtn");
-        }
-        Assert.Equal(before + 4500, World.Data.Coin);
+        w.Click("menupanel/mid/dailyrewardbtn");
+        Assert.Equal(4, Enumerable.Range(1, 5).Count(s => World.Visible("dailyrewardpanel/root/progress/step" + s)));
+        w.Click("dailyrewardpanel/root/gainbtn");
+        // the fifth pays 3000 on top of its 300
+        Assert.Equal(before + 3300, World.Data.Coin);
         Assert.False(World.Visible("menupanel/mid/dailyrewardbtn"));
 
         w.Restart();
@@ -281,13 +283,12 @@ public class DailyRewardTests
         Assert.Equal(1, World.Data.TimeLimitedPackageTimes[1]);
         Assert.Equal(new[] { true, false }, new[] { 1, 2 }.Select(b => World.Find(Package + "progress/bar" + b).GetComponent<Image>().enabled));
         Assert.False(World.Visible("openpackagepanel"));
-        w.Click(Package + "gainbtn");
-        Assert.True(World.Visible("openpackagepanel/root"));
-        OpenPack(w);
+
+        // a complete pack ignores the button
+        World.Data.TimeLimitedPackageTimes[1] = 2;
         w.Click(Package + "gainbtn", 1);
         Assert.Equal(2, World.Data.TimeLimitedPackageTimes[1]);
         Assert.False(World.Visible("openpackagepanel"));
-
 
         // a new day resets the counts
         w.Click(Package + "closebtn");

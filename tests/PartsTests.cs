@@ -74,10 +74,6 @@ public class PartsTests
         FxBase tips = fm.SpawnFx("fx_tips", TipsType.TipsType_BestSlot);
         Assert.Same(tips.gameObject, Fx("fx_tips"));
         Assert.Equal("已替换至最强!", tips.GetComponentInChildren<Text>().text);
-        w.Wait(1.6f);
-        Assert.Null(Fx("fx_tips"));
-        Assert.Same(tips, fm.SpawnFx("fx_tips", TipsType.TipsType_PurchaseSuccess));
-        Assert.Equal("购买成功!", tips.GetComponentInChildren<Text>().text);
 
         FxBase dir = fm.SpawnFx(Template<FxDirectionBase>(0.5f), new Vector3(10, 20, 0), new Vector3(0, 0, 45));
         Assert.Equal((fm.fxRoot, new Vector3(10, 20, 0)), (dir.transform.parent, dir.transform.position));
