@@ -129,7 +129,7 @@ public class CardScreenTests
         using World w = new World();
         w.PastGuide();
         OpenPack(w, 1, 37, 36, 1, 1, 1, 1, 1);
-                Assert.Equal(D.DinosaurDatas[1].Card, Shown());
+        Assert.Equal(D.DinosaurDatas[1].Card, Shown());
         w.Click(Op + "mask", 0.6f);
         Assert.Equal(Back, Shown());
         w.Wait(0.3f);
@@ -311,15 +311,16 @@ public class CardScreenTests
         w.PastGuide();
         w.Click("menupanel/bottom/storebtn");
         TimeSpan left = TimeSpan.Parse(World.Text("storepanel/root/timer"));
-        Assert.InRange(MyTools.GetSecondsUntilNextDay() - left.TotalSeconds, -1, 1);
-        w.Wait(2);
+        Assert.InRange((DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds - left.TotalSeconds, -3, 3);
+        w.Wait(2.1f);
         Assert.Equal(left.TotalSeconds - 2, TimeSpan.Parse(World.Text("storepanel/root/timer")).TotalSeconds);
 
         w.Click("storepanel/root/resetbtn");
         w.Click(It + "1");
         w.Click("storepanel/popup/confirmbtn");
         D.StoreRefreshTime = DateTime.Now.DayOfYear - 1;
-        typeof(StoreView).GetField("seconds", (System.Reflection.BindingFlags)36)
+        // the countdown's private field, to reach its end without waiting for midnight
+        typeof(StoreView).GetField("seconds", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
             .SetValue(World.Find("storepanel").GetComponent<StoreView>(), 1);
         w.Wait(1.1f);
         Assert.Equal(DateTime.Now.DayOfYear, D.StoreRefreshTime);

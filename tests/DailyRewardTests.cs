@@ -15,10 +15,18 @@ public class DailyRewardTests
     static World Past()
     {
         World w = new World();
-        w.PastGuide();
-        w.Click(Lottery + "closebtn");
-        w.Click(SignIn + "closebtn");
-        return w;
+        try
+        {
+            w.PastGuide();
+            w.Click(Lottery + "closebtn");
+            w.Click(SignIn + "closebtn");
+            return w;
+        }
+        catch
+        {
+            w.Dispose();
+            throw;
+        }
     }
 
     /// <summary>Swipes the open pack, taps through its eight cards and confirms the list.</summary>

@@ -7,8 +7,6 @@ using Xunit;
 
 public class MenuTests
 {
-    static readonly int Today = DateTime.Now.DayOfYear;
-
     static bool Active(string path) => World.Find(path).activeSelf;
 
     static string Sprite(string path) => World.Find(path).GetComponent<Image>().sprite?.name;
@@ -78,9 +76,9 @@ public class MenuTests
         Assert.False(World.Visible("signinpanel/root"));
 
         World.Data.GuideIndex = 24;
-        World.Data.LotteryTime = Today;
+        World.Data.LotteryTime = DateTime.Now.DayOfYear;
         World.Data.LotteryTimes = 0;
-        World.Data.SignInRewardTime = Today;
+        World.Data.SignInRewardTime = DateTime.Now.DayOfYear;
         World.Data.Coin = 99;
         World.Data.OnlineTotalTime = 60;
         w.Restart();
@@ -162,12 +160,12 @@ public class MenuTests
         string name = World.Text("menupanel/top/namebase/namebar/name");
         DataManager d = World.Data;
         DateTime gift = new DateTime(2020, 5, 6, 7, 8, 9);
-        d.GuideIndex = 30; d.Coin = 777; d.StoreRefreshTime = Today; d.StoreRefreshTimes = 3;
+        d.GuideIndex = 30; d.Coin = 777; d.StoreRefreshTime = DateTime.Now.DayOfYear; d.StoreRefreshTimes = 3;
         d.StoreCardId = new[] { 1, 2, 3, 4 }; d.StoreCardSoldOut = new[] { true, false, true, false };
-        d.LotteryTime = Today; d.LotteryTimes = 4; d.FreeLottery = false; d.TimeLimitedGiftTime = gift;
+        d.LotteryTime = DateTime.Now.DayOfYear; d.LotteryTimes = 4; d.FreeLottery = false; d.TimeLimitedGiftTime = gift;
         d.TimeLimitedPackageTime = 12; d.TimeLimitedPackageTimes = new[] { 1, 2, 3 };
         d.TimeLimitedPackageIsGained = new[] { true, true, false }; d.OnlineTotalTime = 100;
-        d.DailyRewardTime = Today; d.DailyRewardTimes = 2; d.SignInRewardTime = Today; d.SignInRewardTimes = 5;
+        d.DailyRewardTime = DateTime.Now.DayOfYear; d.DailyRewardTimes = 2; d.SignInRewardTime = DateTime.Now.DayOfYear; d.SignInRewardTimes = 5;
         d.DinosaurCardCount[7] = 9; d.DinosaurCardCount[8] = 1; d.DinosaurCardCount[9] = 2;
         d.DinosaurCardSlot = new List<int> { 7, 8, 9 }; d.MapIndex = 42; d.BattleRewardProgress = 3;
         d.FirstBattle = false; d.BattleEnemyState[1] = true; d.BattleEnemyDifficulty[2] = 2; d.BattleEnemyHead[3] = 99;
@@ -217,7 +215,7 @@ public class MenuTests
         Assert.Equal(14, World.Data.GuideIndex);
         Assert.True(World.Visible("guidepanel/step14/btn"));
         World.Data.GuideIndex = 23;
-        World.Data.StoreRefreshTime = World.Data.LotteryTime = World.Data.SignInRewardTime = Today - 1;
+        World.Data.StoreRefreshTime = World.Data.LotteryTime = World.Data.SignInRewardTime = DateTime.Now.DayOfYear - 1;
         World.Data.StoreRefreshTimes = 2; World.Data.LotteryTimes = 3; World.Data.FreeLottery = false;
         World.Data.SignInRewardTimes = 7;
         w.Restart();
