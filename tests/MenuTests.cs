@@ -248,13 +248,11 @@ public class MenuTests
         using World w = new World();
         w.PastGuide();
         World.Data.Coin = 4321;
-        bool goesOn = true;
-        Assert.Contains("[Android] Quit", Log(() => goesOn = Program.Run("key escape", w.Output)));
-        Assert.False(goesOn);
+        Assert.Contains("[Android] Quit", Log(() => w.Run("key escape")));
         w.Boot();
         Assert.Equal(4321, World.Data.Coin);
         World.Data.Coin = 1234;
-        Assert.False(Program.Run("key backspace", w.Output));
+        Assert.Contains("[Android] Quit", Log(() => w.Run("key backspace")));
         w.Boot();
         Assert.Equal(1234, World.Data.Coin);
     }
