@@ -13,8 +13,6 @@ public class BattleTests
 
     static bool Enabled(string path) => World.Find(path).GetComponent<Button>().interactable;
 
-    static string Sprite(string path) => World.Find(path).GetComponent<Image>().sprite.name;
-
     /// <summary>A player past the guide (slots 0, 5, 10 at three copies each) on the given level.</summary>
     static World Player(int mapIndex = 0)
     {
@@ -86,7 +84,7 @@ public class BattleTests
         FightAndSkip(w);
         Assert.Equal("3:0", World.Text(Score));
         Assert.True(World.Visible("gamepanel/ending/popup"));
-        Assert.Equal("card_80", Sprite("gamepanel/ending/popup/list/card"));
+        Assert.Equal("card_80", World.Sprite("gamepanel/ending/popup/list/card"));
         Assert.Equal(17, D.DinosaurCardCount[79]);
         w.Click("gamepanel/ending/popup/list/confirmbtn");
         Assert.False(World.Visible("gamepanel/ending/popup"));
@@ -105,13 +103,13 @@ public class BattleTests
     {
         using World w = Player();
         w.Click("menupanel/bottom/battlebtn");
-        string[] names = System.IO.File.ReadAllText(System.IO.Path.Combine(StandIn.StreamingAssetsFolder, "txt_nicknames.txt")).Split(',');
+        string[] names = World.Nicknames();
         for (int i = 0; i < 5; i++)
         {
             string e = "battlepanel/mid/enemy" + i;
             int difficulty = D.BattleEnemyDifficulty[i];
-            Assert.Equal("battle_difficulty_" + difficulty, Sprite(e + "/mark"));
-            Assert.Equal("head_" + D.BattleEnemyHead[i], Sprite(e + "/headmask/head"));
+            Assert.Equal("battle_difficulty_" + difficulty, World.Sprite(e + "/mark"));
+            Assert.Equal("head_" + D.BattleEnemyHead[i], World.Sprite(e + "/headmask/head"));
             Assert.Contains(World.Text(e + "/name"), names);
             Assert.Equal("x" + new[] { 500, 300, 150 }[difficulty], World.Text(e + "/reward"));
             // A weak team (power 7332) meets the 400000 floor, give or take the 10000 the roll allows.
@@ -168,7 +166,7 @@ public class BattleTests
         Assert.Equal(1, D.BattleRewardProgress);
 
         int reward = D.BattleEnemyReward[0];
-        int times = Sprite("gamepanel/ending/mid/btns/gainbtn/title") == "ui_reward_5times" ? 5 : 10;
+        int times = World.Sprite("gamepanel/ending/mid/btns/gainbtn/title") == "ui_reward_5times" ? 5 : 10;
         w.Click("gamepanel/ending/mid/btns/gainbtn", 3);
         Assert.Equal(100000 + reward * times, D.Coin);
         Assert.True(World.Visible("battlepanel/mid/enemy0/defeat") && !Enabled("battlepanel/mid/enemy0"));
@@ -206,12 +204,12 @@ public class BattleTests
         Assert.True(World.Visible("signinpanel") && World.Visible("lotterypanel"));
         w.Click("menupanel/bottom/battlebtn");
         w.Click("battlepanel/mid/enemy0");
-        Assert.Equal("ui_cardback", Sprite("preparepanel/mid/enemycard/slot0/card"));
+        Assert.Equal("ui_cardback", World.Sprite("preparepanel/mid/enemycard/slot0/card"));
         Assert.False(World.Visible("preparepanel/mid/enemycard/slot0/count"));
 
         w.Click("preparepanel/mid/mycard/slot1");
         Assert.True(World.Visible("preparepanel/infopopup"));
-        Assert.Equal("card_06", Sprite("preparepanel/infopopup/card"));
+        Assert.Equal("card_06", World.Sprite("preparepanel/infopopup/card"));
         Assert.Equal("当前卡牌数量:3张。", World.Text("preparepanel/infopopup/count"));
         w.Click("preparepanel/infopopup/switchbtn");
         Assert.False(World.Visible("preparepanel/infopopup"));
@@ -219,19 +217,19 @@ public class BattleTests
         Assert.Equal(15, list.childCount);
         w.Click("preparepanel/switchpopup/scrollview/viewport/content/prefab_ui_card(Clone)/card");
         Assert.Equal(new[] { 0, 75, 10 }, D.DinosaurCardSlot);
-        Assert.Equal("card_76", Sprite("preparepanel/mid/mycard/slot1/card"));
+        Assert.Equal("card_76", World.Sprite("preparepanel/mid/mycard/slot1/card"));
         Assert.False(World.Visible("preparepanel/switchpopup"));
 
         w.Click("preparepanel/mid/adbtn", 1);
         Assert.Equal(new[] { 75, 70, 65 }, D.DinosaurCardSlot);
-        Assert.Equal("card_66", Sprite("preparepanel/mid/mycard/slot2/card"));
+        Assert.Equal("card_66", World.Sprite("preparepanel/mid/mycard/slot2/card"));
         Assert.Equal("战斗力:" + D.FightPower, World.Text("preparepanel/mid/mypower/num"));
 
         w.Click("preparepanel/mid/startbtn", 1.5f);
         for (int i = 0; i < 3; i++)
         {
             string slot = "preparepanel/mid/enemycard/slot" + i;
-            Assert.Equal(D.DinosaurDatas[D.BattleEnemyCardId[0][i]].Card.name, Sprite(slot + "/card"));
+            Assert.Equal(D.DinosaurDatas[D.BattleEnemyCardId[0][i]].Card.name, World.Sprite(slot + "/card"));
             Assert.Equal("x" + D.BattleEnemyCardCount[0][i], World.Text(slot + "/count"));
         }
         Assert.True(World.Visible("menupanel"));

@@ -14,8 +14,6 @@ public class CardScreenTests
 
     static DataManager D => World.Data;
 
-    static string Tip() => StandIn.FindPath("UIRoot/FxRoot/fx_tips/root/text") is GameObject go && go.activeInHierarchy ? go.GetComponent<Text>().text : null;
-
     static void Tap(World w, string list, int id)
     {
         StandIn.Click(Item(list, id).Find("card").gameObject);
@@ -50,7 +48,7 @@ public class CardScreenTests
         w.Click("cardpackagepanel/popup/confirmbtn");
         Assert.Equal(99800, D.Coin);
         Assert.Equal("99,800", World.Text("menupanel/top/goldbar/gold"));
-        Assert.Equal("购买成功!", Tip());
+        Assert.Equal("购买成功!", World.Tip());
         Assert.False(World.Visible("cardpackagepanel/popup"));
         Assert.True(World.Visible(Op + "card1"));
     }
@@ -62,7 +60,7 @@ public class CardScreenTests
         w.PastGuide(coin: 200);
         w.Click("menupanel/bottom/cardpackagebtn");
         w.Click("cardpackagepanel/root/items/item3");
-        Assert.Equal("钻石不足!", Tip());
+        Assert.Equal("钻石不足!", World.Tip());
         Assert.False(World.Visible("cardpackagepanel/popup"));
         Assert.Equal(200, D.Coin);
         w.Click("cardpackagepanel/root/items/item2");
@@ -290,7 +288,7 @@ public class CardScreenTests
         AssertStock();
         Assert.Equal("10/10", World.Text("storepanel/root/times"));
         w.Click(It + "1");
-        Assert.Equal("钻石不足!", Tip());
+        Assert.Equal("钻石不足!", World.Tip());
         Assert.False(World.Visible("storepanel/popup"));
         for (int n = 9; n >= 0; n--)
         {

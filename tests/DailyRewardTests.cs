@@ -137,7 +137,7 @@ public class DailyRewardTests
         using World w = Past();
         w.Click("menupanel/mid/signbtn");
         w.Click(SignIn + "items/day3");
-        Assert.Equal("未到领取时间!", StandIn.FindPath("UIRoot/FxRoot/fx_tips/root/text").GetComponent<Text>().text);
+        Assert.Equal("未到领取时间!", World.Tip());
         Assert.False(World.Visible("signinpanel/popup"));
 
         // doubled by the ad: a second pack after the first one closes, then no more

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
 {
     static bool Active(string path) => World.Find(path).activeSelf;
-
-    static string Sprite(string path) => World.Find(path).GetComponent<Image>().sprite?.name;
 
     /// <summary>Runs the action with Debug.Log (standard output) captured.</summary>
     static string Log(Action action)
@@ -32,13 +29,13 @@ public class MenuTests
         World.Data.DinosaurCardSlot = new List<int> { 75, 5, 10 };
         w.Restart();
         string card1 = "menupanel/mid/handle/card1", card2 = "menupanel/mid/handle/card2";
-        Assert.Equal(World.Data.DinosaurDatas[76].Card.name, Sprite(card1));
+        Assert.Equal(World.Data.DinosaurDatas[76].Card.name, World.Sprite(card1));
         Assert.Equal("x10", World.Text("menupanel/mid/value/count"));
         Assert.True(Active(card1 + "/furymode"));
         Assert.False(Active(card1 + "/slot"));
-        Assert.Equal(World.Data.DinosaurDatas[75].Card.name, Sprite(card2));
+        Assert.Equal(World.Data.DinosaurDatas[75].Card.name, World.Sprite(card2));
         Assert.True(Active(card2 + "/slot"));
-        Assert.Equal(UIManager.Get().UIData.UI_Card_Slot[0].name, Sprite(card2 + "/slot"));
+        Assert.Equal(UIManager.Get().UIData.UI_Card_Slot[0].name, World.Sprite(card2 + "/slot"));
         Assert.False(Active(card2 + "/furymode"));
 
         w.Run("drag " + World.Path_(card1) + " 99 0");
@@ -49,11 +46,11 @@ public class MenuTests
         Assert.Equal("x3", World.Text("menupanel/mid/value/count"));
         Assert.Equal(0, World.Find(card1).transform.GetSiblingIndex());
         Assert.Equal(0f, World.Find(card2).transform.localPosition.x);
-        Assert.Equal(World.Data.DinosaurDatas[70].Card.name, Sprite(card1));
+        Assert.Equal(World.Data.DinosaurDatas[70].Card.name, World.Sprite(card1));
         Assert.False(Active(card1 + "/slot"));
         Assert.False(Active(card1 + "/furymode"));
         w.Run("drag " + World.Path_(card2) + " -150 0");
-        Assert.Equal(World.Data.DinosaurDatas[65].Card.name, Sprite(card2));
+        Assert.Equal(World.Data.DinosaurDatas[65].Card.name, World.Sprite(card2));
 
         // Three kinds show the deck, two hide it.
         World.Data.DinosaurCardCount = new int[80];
@@ -139,12 +136,12 @@ public class MenuTests
             Assert.False(World.Visible("menupanel/mid/moregamesbtn"));
             Assert.True(World.Visible("menupanel/mid/contactus"));
         }
-        using (World w = new World(null, "3"))
+        using (World w = new World("3"))
         {
             Assert.True(World.Visible("menupanel/mid/contactus"));
             Assert.Contains("[Android] MoreGames", Log(() => w.Click("menupanel/mid/moregamesbtn")));
         }
-        using (World w = new World(null, "6"))
+        using (World w = new World("6"))
         {
             Assert.False(World.Visible("menupanel/mid/moregamesbtn"));
             Assert.False(World.Visible("menupanel/mid/contactus"));
@@ -156,7 +153,7 @@ public class MenuTests
     {
         UnityEngine.Random.InitState(7);
         using World w = new World();
-        string head = Sprite("menupanel/top/namebase/namebar/head");
+        string head = World.Sprite("menupanel/top/namebase/namebar/head");
         string name = World.Text("menupanel/top/namebase/namebar/name");
         DataManager d = World.Data;
         DateTime gift = new DateTime(2020, 5, 6, 7, 8, 9);
@@ -173,7 +170,7 @@ public class MenuTests
         d.BattleEnemyCardId[2] = new[] { 5, 6, 7 }; d.BattleEnemyCardCount[3] = new[] { 2, 3, 4 };
         w.Restart();
         d = World.Data;
-        Assert.Equal(head, Sprite("menupanel/top/namebase/namebar/head"));
+        Assert.Equal(head, World.Sprite("menupanel/top/namebase/namebar/head"));
         Assert.Equal(name, World.Text("menupanel/top/namebase/namebar/name"));
         Assert.Equal((30, 777, 3, 4, false), (d.GuideIndex, d.Coin, d.StoreRefreshTimes, d.LotteryTimes, d.FreeLottery));
         Assert.Equal(new[] { 1, 2, 3, 4 }, d.StoreCardId);

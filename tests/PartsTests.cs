@@ -9,12 +9,6 @@ using Xunit;
 
 public class PartsTests
 {
-    static GameObject Fx(string name)
-    {
-        GameObject go = StandIn.FindPath("UIRoot/FxRoot/" + name);
-        return go != null && go.activeInHierarchy ? go : null;
-    }
-
     static void Press()
     {
         StandIn.SetMouse(true, new Vector3(300, 400));
@@ -39,31 +33,31 @@ public class PartsTests
         World.Data.SignInRewardTimes = 2;
         w.PastGuide();
         Press();
-        GameObject tap = Fx("fx_tap");
+        GameObject tap = World.Fx("fx_tap");
         Assert.NotNull(tap);
         Assert.Equal(new Vector3(300, 400), tap.transform.localPosition);
         w.Wait(0.4f);
-        Assert.NotNull(Fx("fx_tap"));
+        Assert.NotNull(World.Fx("fx_tap"));
         w.Wait(0.2f);
-        Assert.Null(Fx("fx_tap"));
+        Assert.Null(World.Fx("fx_tap"));
         Press();
-        Assert.Same(tap, Fx("fx_tap"));
+        Assert.Same(tap, World.Fx("fx_tap"));
 
         w.Click("signinpanel/root/items/day5");
-        GameObject tips = Fx("fx_tips");
+        GameObject tips = World.Fx("fx_tips");
         Assert.Equal("未到领取时间!", tips.GetComponentInChildren<Text>().text);
         w.Wait(0.9f);
-        Assert.NotNull(Fx("fx_tips"));
+        Assert.NotNull(World.Fx("fx_tips"));
         w.Wait(0.2f);
-        Assert.Null(Fx("fx_tips"));
+        Assert.Null(World.Fx("fx_tips"));
         w.Click("signinpanel/root/items/day6");
-        Assert.Same(tips, Fx("fx_tips"));
+        Assert.Same(tips, World.Fx("fx_tips"));
 
         w.Click("signinpanel/root/confirmbtn");
         w.Click("signinpanel/popup/confirmbtn", 0.1f);
-        Assert.NotNull(Fx("fx_reward"));
+        Assert.NotNull(World.Fx("fx_reward"));
         w.Wait(2.1f);
-        Assert.Null(Fx("fx_reward"));
+        Assert.Null(World.Fx("fx_reward"));
     }
 
     [Fact]
@@ -72,7 +66,7 @@ public class PartsTests
         using World w = new World();
         FxManager fm = FxManager.Get();
         FxBase tips = fm.SpawnFx("fx_tips", TipsType.TipsType_BestSlot);
-        Assert.Same(tips.gameObject, Fx("fx_tips"));
+        Assert.Same(tips.gameObject, World.Fx("fx_tips"));
         Assert.Equal("已替换至最强!", tips.GetComponentInChildren<Text>().text);
 
         FxBase dir = fm.SpawnFx(Template<FxDirectionBase>(0.5f), new Vector3(10, 20, 0), new Vector3(0, 0, 45));

@@ -11,12 +11,10 @@ using UnityEngine.UI;
 /// </summary>
 public sealed class World : IDisposable
 {
-    public readonly string SaveDir;
-    public readonly StringWriter Output = new StringWriter();
+    public readonly string SaveDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
-    public World(string saveDir = null, string channel = null)
+    public World(string channel = null)
     {
-        SaveDir = saveDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Boot(channel);
     }
 
@@ -59,7 +57,7 @@ public sealed class World : IDisposable
         Restart();
     }
 
-    public void Run(string command) => Program.Run(command, Output);
+    public void Run(string command) => Program.Run(command, TextWriter.Null);
 
     public void Wait(float seconds) => StandIn.RunSeconds(seconds);
 
@@ -86,19 +84,27 @@ public sealed class World : IDisposable
 
     public static string Text(string path) => Find(path).GetComponent<Text>().text;
 
+    public static string Sprite(string path) => Find(path).GetComponent<Image>().sprite?.name;
+
+    /// <summary>The effect of that name (or a path inside it) under FxRoot while it shows, else null.</summary>
+    public static GameObject Fx(string name)
+    {
+        GameObject go = StandIn.FindPath("UIRoot/FxRoot/" + name);
+        return go != null && go.activeInHierarchy ? go : null;
+    }
+
+    /// <summary>The text of the tip showing now, or null.</summary>
+    public static string Tip() => Fx("fx_tips/root/text")?.GetComponent<Text>().text;
+
+    /// <summary>The names the game picks nicknames from.</summary>
+    public static string[] Nicknames() => File.ReadAllText(Path.Combine(StandIn.StreamingAssetsFolder, "txt_nicknames.txt")).Split(',');
+
     public void Click(string path, float wait = 0.5f)
     {
         GameObject go = Find(path);
         if (go == null || !go.activeInHierarchy) throw new InvalidOperationException("nothing to click at " + path);
         StandIn.Click(go);
         Wait(wait);
-    }
-
-    public string Show()
-    {
-        StringWriter w = new StringWriter();
-        Program.Show(w);
-        return w.ToString();
     }
 
     public void Dispose()
