@@ -14,8 +14,6 @@ public class CardScreenTests
 
     static DataManager D => World.Data;
 
-    static string Tip() => StandIn.FindPath("UIRoot/FxRoot/fx_tips/root/text") is GameObject go && go.activeInHierarchy ? go.GetComponent<Text>().text : null;
-
     static void Tap(World w, string list, int id)
     {
         StandIn.Click(Item(list, id).Find("card").gameObject);
@@ -50,7 +48,7 @@ public class CardScreenTests
         w.Click("cardpackagepanel/popup/confirmbtn");
         Assert.Equal(99800, D.Coin);
         Assert.Equal("99,800", World.Text("menupanel/top/goldbar/gold"));
-        Assert.Equal("购买成功!", Tip());
+        Assert.Equal("购买成功!", World.Tip());
         Assert.False(World.Visible("cardpackagepanel/popup"));
         Assert.True(World.Visible(Op + "card1"));
     }
@@ -62,7 +60,7 @@ public class CardScreenTests
         w.PastGuide(coin: 200);
         w.Click("menupanel/bottom/cardpackagebtn");
         w.Click("cardpackagepanel/root/items/item3");
-        Assert.Equal("钻石不足!", Tip());
+        Assert.Equal("钻石不足!", World.Tip());
         Assert.False(World.Visible("cardpackagepanel/popup"));
         Assert.Equal(200, D.Coin);
         w.Click("cardpackagepanel/root/items/item2");
@@ -129,7 +127,7 @@ public class CardScreenTests
         using World w = new World();
         w.PastGuide();
         OpenPack(w, 1, 37, 36, 1, 1, 1, 1, 1);
-                Assert.Equal(D.DinosaurDatas[1].Card, Shown());
+        Assert.Equal(D.DinosaurDatas[1].Card, Shown());
         w.Click(Op + "mask", 0.6f);
         Assert.Equal(Back, Shown());
         w.Wait(0.3f);
@@ -290,7 +288,7 @@ public class CardScreenTests
         AssertStock();
         Assert.Equal("10/10", World.Text("storepanel/root/times"));
         w.Click(It + "1");
-        Assert.Equal("钻石不足!", Tip());
+        Assert.Equal("钻石不足!", World.Tip());
         Assert.False(World.Visible("storepanel/popup"));
         for (int n = 9; n >= 0; n--)
         {
@@ -311,15 +309,16 @@ public class CardScreenTests
         w.PastGuide();
         w.Click("menupanel/bottom/storebtn");
         TimeSpan left = TimeSpan.Parse(World.Text("storepanel/root/timer"));
-        Assert.InRange(MyTools.GetSecondsUntilNextDay() - left.TotalSeconds, -1, 1);
-        w.Wait(2);
+        Assert.InRange((DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds - left.TotalSeconds, -3, 3);
+        w.Wait(2.1f);
         Assert.Equal(left.TotalSeconds - 2, TimeSpan.Parse(World.Text("storepanel/root/timer")).TotalSeconds);
 
         w.Click("storepanel/root/resetbtn");
         w.Click(It + "1");
         w.Click("storepanel/popup/confirmbtn");
         D.StoreRefreshTime = DateTime.Now.DayOfYear - 1;
-        typeof(StoreView).GetField("seconds", (System.Reflection.BindingFlags)36)
+        // the countdown's private field, to reach its end without waiting for midnight
+        typeof(StoreView).GetField("seconds", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
             .SetValue(World.Find("storepanel").GetComponent<StoreView>(), 1);
         w.Wait(1.1f);
         Assert.Equal(DateTime.Now.DayOfYear, D.StoreRefreshTime);

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
 {
-    static readonly int Today = DateTime.Now.DayOfYear;
-
     static bool Active(string path) => World.Find(path).activeSelf;
-
-    static string Sprite(string path) => World.Find(path).GetComponent<Image>().sprite?.name;
 
     /// <summary>Runs the action with Debug.Log (standard output) captured.</summary>
     static string Log(Action action)
@@ -34,13 +29,13 @@ public class MenuTests
         World.Data.DinosaurCardSlot = new List<int> { 75, 5, 10 };
         w.Restart();
         string card1 = "menupanel/mid/handle/card1", card2 = "menupanel/mid/handle/card2";
-        Assert.Equal(World.Data.DinosaurDatas[76].Card.name, Sprite(card1));
+        Assert.Equal(World.Data.DinosaurDatas[76].Card.name, World.Sprite(card1));
         Assert.Equal("x10", World.Text("menupanel/mid/value/count"));
         Assert.True(Active(card1 + "/furymode"));
         Assert.False(Active(card1 + "/slot"));
-        Assert.Equal(World.Data.DinosaurDatas[75].Card.name, Sprite(card2));
+        Assert.Equal(World.Data.DinosaurDatas[75].Card.name, World.Sprite(card2));
         Assert.True(Active(card2 + "/slot"));
-        Assert.Equal(UIManager.Get().UIData.UI_Card_Slot[0].name, Sprite(card2 + "/slot"));
+        Assert.Equal(UIManager.Get().UIData.UI_Card_Slot[0].name, World.Sprite(card2 + "/slot"));
         Assert.False(Active(card2 + "/furymode"));
 
         w.Run("drag " + World.Path_(card1) + " 99 0");
@@ -51,11 +46,11 @@ public class MenuTests
         Assert.Equal("x3", World.Text("menupanel/mid/value/count"));
         Assert.Equal(0, World.Find(card1).transform.GetSiblingIndex());
         Assert.Equal(0f, World.Find(card2).transform.localPosition.x);
-        Assert.Equal(World.Data.DinosaurDatas[70].Card.name, Sprite(card1));
+        Assert.Equal(World.Data.DinosaurDatas[70].Card.name, World.Sprite(card1));
         Assert.False(Active(card1 + "/slot"));
         Assert.False(Active(card1 + "/furymode"));
         w.Run("drag " + World.Path_(card2) + " -150 0");
-        Assert.Equal(World.Data.DinosaurDatas[65].Card.name, Sprite(card2));
+        Assert.Equal(World.Data.DinosaurDatas[65].Card.name, World.Sprite(card2));
 
         // Three kinds show the deck, two hide it.
         World.Data.DinosaurCardCount = new int[80];
@@ -78,9 +73,9 @@ public class MenuTests
         Assert.False(World.Visible("signinpanel/root"));
 
         World.Data.GuideIndex = 24;
-        World.Data.LotteryTime = Today;
+        World.Data.LotteryTime = DateTime.Now.DayOfYear;
         World.Data.LotteryTimes = 0;
-        World.Data.SignInRewardTime = Today;
+        World.Data.SignInRewardTime = DateTime.Now.DayOfYear;
         World.Data.Coin = 99;
         World.Data.OnlineTotalTime = 60;
         w.Restart();
@@ -141,12 +136,12 @@ public class MenuTests
             Assert.False(World.Visible("menupanel/mid/moregamesbtn"));
             Assert.True(World.Visible("menupanel/mid/contactus"));
         }
-        using (World w = new World(null, "3"))
+        using (World w = new World("3"))
         {
             Assert.True(World.Visible("menupanel/mid/contactus"));
             Assert.Contains("[Android] MoreGames", Log(() => w.Click("menupanel/mid/moregamesbtn")));
         }
-        using (World w = new World(null, "6"))
+        using (World w = new World("6"))
         {
             Assert.False(World.Visible("menupanel/mid/moregamesbtn"));
             Assert.False(World.Visible("menupanel/mid/contactus"));
@@ -158,15 +153,16 @@ public class MenuTests
     {
         UnityEngine.Random.InitState(7);
         using World w = new World();
-        string head = Sprite("menupanel/top/namebase/namebar/head");
+        string head = World.Sprite("menupanel/top/namebase/namebar/head");
+        string name = World.Text("menupanel/top/namebase/namebar/name");
         DataManager d = World.Data;
         DateTime gift = new DateTime(2020, 5, 6, 7, 8, 9);
-        d.GuideIndex = 30; d.Coin = 777; d.StoreRefreshTime = Today; d.StoreRefreshTimes = 3;
+        d.GuideIndex = 30; d.Coin = 777; d.StoreRefreshTime = DateTime.Now.DayOfYear; d.StoreRefreshTimes = 3;
         d.StoreCardId = new[] { 1, 2, 3, 4 }; d.StoreCardSoldOut = new[] { true, false, true, false };
-        d.LotteryTime = Today; d.LotteryTimes = 4; d.FreeLottery = false; d.TimeLimitedGiftTime = gift;
+        d.LotteryTime = DateTime.Now.DayOfYear; d.LotteryTimes = 4; d.FreeLottery = false; d.TimeLimitedGiftTime = gift;
         d.TimeLimitedPackageTime = 12; d.TimeLimitedPackageTimes = new[] { 1, 2, 3 };
         d.TimeLimitedPackageIsGained = new[] { true, true, false }; d.OnlineTotalTime = 100;
-        d.DailyRewardTime = Today; d.DailyRewardTimes = 2; d.SignInRewardTime = Today; d.SignInRewardTimes = 5;
+        d.DailyRewardTime = DateTime.Now.DayOfYear; d.DailyRewardTimes = 2; d.SignInRewardTime = DateTime.Now.DayOfYear; d.SignInRewardTimes = 5;
         d.DinosaurCardCount[7] = 9; d.DinosaurCardCount[8] = 1; d.DinosaurCardCount[9] = 2;
         d.DinosaurCardSlot = new List<int> { 7, 8, 9 }; d.MapIndex = 42; d.BattleRewardProgress = 3;
         d.FirstBattle = false; d.BattleEnemyState[1] = true; d.BattleEnemyDifficulty[2] = 2; d.BattleEnemyHead[3] = 99;
@@ -174,7 +170,8 @@ public class MenuTests
         d.BattleEnemyCardId[2] = new[] { 5, 6, 7 }; d.BattleEnemyCardCount[3] = new[] { 2, 3, 4 };
         w.Restart();
         d = World.Data;
-        Assert.Equal(head, Sprite("menupanel/top/namebase/namebar/head"));
+        Assert.Equal(head, World.Sprite("menupanel/top/namebase/namebar/head"));
+        Assert.Equal(name, World.Text("menupanel/top/namebase/namebar/name"));
         Assert.Equal((30, 777, 3, 4, false), (d.GuideIndex, d.Coin, d.StoreRefreshTimes, d.LotteryTimes, d.FreeLottery));
         Assert.Equal(new[] { 1, 2, 3, 4 }, d.StoreCardId);
         Assert.Equal(new[] { true, false, true, false }, d.StoreCardSoldOut);
@@ -203,15 +200,19 @@ public class MenuTests
         World.Data.GuideIndex = 3; World.Data.Coin = 5000; World.Data.DinosaurCardCount[4] = 2;
         w.Restart();
         Assert.Equal((0, 100, 0), (World.Data.GuideIndex, World.Data.Coin, World.Data.DinosaurCardCount[4]));
+        Assert.True(World.Visible("guidepanel/step0/btn") && World.Visible("cardpackagepanel/root/items"));
         World.Data.GuideIndex = 12; World.Data.DinosaurCardCount[4] = 2; World.Data.DinosaurCardSlot = new List<int> { 4, 4, 4 };
         w.Restart();
         Assert.Equal((6, 2), (World.Data.GuideIndex, World.Data.DinosaurCardCount[4]));
         Assert.Equal(new List<int> { -1, -1, -1 }, World.Data.DinosaurCardSlot);
+        Assert.True(World.Visible("guidepanel/step6/btn"));
+        Assert.False(World.Visible("cardpackagepanel"));
         World.Data.GuideIndex = 18;
         w.Restart();
         Assert.Equal(14, World.Data.GuideIndex);
+        Assert.True(World.Visible("guidepanel/step14/btn"));
         World.Data.GuideIndex = 23;
-        World.Data.StoreRefreshTime = World.Data.LotteryTime = World.Data.SignInRewardTime = Today - 1;
+        World.Data.StoreRefreshTime = World.Data.LotteryTime = World.Data.SignInRewardTime = DateTime.Now.DayOfYear - 1;
         World.Data.StoreRefreshTimes = 2; World.Data.LotteryTimes = 3; World.Data.FreeLottery = false;
         World.Data.SignInRewardTimes = 7;
         w.Restart();
@@ -244,13 +245,11 @@ public class MenuTests
         using World w = new World();
         w.PastGuide();
         World.Data.Coin = 4321;
-        bool goesOn = true;
-        Assert.Contains("[Android] Quit", Log(() => goesOn = Program.Run("key escape", w.Output)));
-        Assert.False(goesOn);
+        Assert.Contains("[Android] Quit", Log(() => w.Run("key escape")));
         w.Boot();
         Assert.Equal(4321, World.Data.Coin);
         World.Data.Coin = 1234;
-        Assert.False(Program.Run("key backspace", w.Output));
+        Assert.Contains("[Android] Quit", Log(() => w.Run("key backspace")));
         w.Boot();
         Assert.Equal(1234, World.Data.Coin);
     }
