@@ -55,7 +55,7 @@ public static class Program
         switch (parts[0])
         {
             case "show": Show(output); return true;
-            case "wait": StandIn.RunSeconds(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture)); return true;
+            case "wait": StandIn.RunSeconds(Num(parts[1])); return true;
             case "click":
             {
                 GameObject go = Find(parts[1], output);
