@@ -10,9 +10,8 @@ public class App : Singleton<App> {
     }
 
     public void Update () {
-        if (Input.GetMouseButton(0)) {
-            // GetMouseButton reports a held button, so a tap effect spawns every frame while it is
-            // pressed.
+        if (Input.GetMouseButtonDown(0)) {
+            // One tap effect per press.
             Singleton<FxManager>.Get().SpawnFx(Singleton<UIManager>.Get().UIData.Fx_Tap);
         }
     }

@@ -59,7 +59,8 @@ public class DataManager : Singleton<DataManager>
         else
         {
             Agreement = ES3.Load<bool>("Agreement");
-            NickName = ES3.Load<string>("NickName");
+            // A start that ended before the nickname list loaded saved no name; one is picked again.
+            NickName = ES3.KeyExists("NickName") ? ES3.Load<string>("NickName") : null;
             Head = ES3.Load<int>("Head");
             Coin = ES3.Load<int>("Coin");
             QuitTime = ES3.Load<System.DateTime>("QuitTime");
@@ -196,7 +197,7 @@ public class DataManager : Singleton<DataManager>
     IEnumerator LoadNickName()
     {
         string url = Application.streamingAssetsPath + "/txt_nicknames.txt";
-        UnityWebRequest request = UnityWebRequest.Get(url);
+        using UnityWebRequest request = UnityWebRequest.Get(url);
         yield return request.SendWebRequest();
         if (request.result == UnityWebRequest.Result.Success)
         {

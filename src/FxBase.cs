@@ -229,7 +229,8 @@ public class FxBase : MonoBehaviour
                     }
                 }
 
-                if (Time.realtimeSinceStartup - lifeTimerRealTime >= lifeTime)
+                // Only once: a pending hide keeps its timestamp until Update returns the effect.
+                if (_hideTimeAtLastFrame == 0 && Time.realtimeSinceStartup - lifeTimerRealTime >= lifeTime)
                 {
                     OnHide();
 
@@ -280,9 +281,12 @@ public class FxBase : MonoBehaviour
             _deltaTime = Time.realtimeSinceStartup - _timeAtLastFrame;
             _timeAtLastFrame = Time.realtimeSinceStartup;
 
-            for (int i = 0; i < particleSystems.Length; i++)
+            if (haveParticleSystems)
             {
-                particleSystems[i].Simulate(_deltaTime, false, false);
+                for (int i = 0; i < particleSystems.Length; i++)
+                {
+                    particleSystems[i].Simulate(_deltaTime, false, false);
+                }
             }
 
             if (_hideTimeAtLastFrame != 0 && Time.realtimeSinceStartup - _hideTimeAtLastFrame >= delayHideTime + maxFxLifeTime)

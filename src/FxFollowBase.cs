@@ -13,9 +13,17 @@ public class FxFollowBase : FxBase
     /// <param name="param"></param>
     public override void OnSpawn(params object[] param)
     {
-        // Replaces the base spawn: param[0] is the Transform to follow, and only lifeTimer is
-        // reset here.
+        // Replaces the base spawn: param[0] is the Transform to follow; the timers are reset as
+        // the base spawn resets them.
         lifeTimer = lifeTime;
+        lifeTimerRealTime = Time.realtimeSinceStartup;
+        _timeAtLastFrame = Time.realtimeSinceStartup;
+        _hideTimeAtLastFrame = 0;
+        if (delayAction)
+        {
+            delayActionTimer = delayActionTime;
+            delayActionIsExcuted = false;
+        }
 
         //特效所附着的跟transform位置.
         root = (Transform)param[0];

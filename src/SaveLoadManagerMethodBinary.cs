@@ -20,13 +20,20 @@ public class SaveLoadManagerMethodBinary : ISaveLoadManagerMethod
         BinaryFormatter binaryFormatter = new BinaryFormatter();
         // The binder limits which types the file may create.
         binaryFormatter.Binder = new SaveDataBinder(objectType);
-        object obj = binaryFormatter.Deserialize(saveFile);
-        saveFile.Close();
+        object obj;
+        try
+        {
+            obj = binaryFormatter.Deserialize(saveFile);
+        }
+        finally
+        {
+            saveFile.Close();
+        }
         return obj;
     }
 
     // 只允许存档数据所在程序集的类型和基础类型
-    private sealed class SaveDataBinder : SerializationBinder
+    internal sealed class SaveDataBinder : SerializationBinder
     {
         private readonly Assembly gameAssembly = typeof(SaveLoadManagerMethodBinary).Assembly;
         private readonly Assembly dataAssembly;

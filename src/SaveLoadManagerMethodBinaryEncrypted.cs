@@ -36,6 +36,8 @@ public class SaveLoadManagerMethodBinaryEncrypted : SaveLoadManagerEncrypter, IS
 	public object Load (Type objectType, System.IO.FileStream saveFile)
 	{
 		BinaryFormatter bf = new BinaryFormatter();
+		// Same type limits as the plain binary loader
+		bf.Binder = new SaveLoadManagerMethodBinary.SaveDataBinder(objectType);
 		
 		// Extra stream needed for decryption to work (or maybe there's no
 		// way to combine one with the other fStream?)
@@ -48,16 +50,21 @@ public class SaveLoadManagerMethodBinaryEncrypted : SaveLoadManagerEncrypter, IS
 			// Show error message and exit
 			UnityEngine.Debug.LogError("[MMSaveLoadManager] Encryption key error: " + e.Message);
 
+			mStream.Close();
+			saveFile.Close();
 			return null;  
 		}
 
 		mStream.Position = 0;
 
 		// Deserialize data object
-		object obj = bf.Deserialize(mStream);
-
-		mStream.Close();
-		saveFile.Close();
+		object obj;
+		try{
+			obj = bf.Deserialize(mStream);
+		} finally {
+			mStream.Close();
+			saveFile.Close();
+		}
 
 		return obj;
 	}

@@ -41,11 +41,13 @@ public class SaveLoadManagerMethodJson : ISaveLoadManagerMethod
         UnityEngine.Debug.Log(data);
 				
 		// Deserialize our Json
-		obj = UnityEngine.JsonUtility.FromJson(data, objectType);
-
-		// Close all streams
-		reader.Close();
-		saveFile.Close();
+		try{
+			obj = UnityEngine.JsonUtility.FromJson(data, objectType);
+		} finally {
+			// Close all streams
+			reader.Close();
+			saveFile.Close();
+		}
 
 		return obj;
 	}

@@ -50,6 +50,7 @@ public class SaveLoadManagerMethodJsonEncrypted : SaveLoadManagerEncrypter, ISav
 					// Show error message and exit
 					UnityEngine.Debug.LogError("[MMSaveLoadManager] Encryption key error: " + e.Message);
 
+					saveFile.Close();
 					return null;
 				}
 				
@@ -58,7 +59,11 @@ public class SaveLoadManagerMethodJsonEncrypted : SaveLoadManagerEncrypter, ISav
 				string data = reader.ReadToEnd();
 
 				// Deserialize our Json
-				obj = UnityEngine.JsonUtility.FromJson(data, objectType);
+				try{
+					obj = UnityEngine.JsonUtility.FromJson(data, objectType);
+				} finally {
+					saveFile.Close();
+				}
 
 				}
 			}

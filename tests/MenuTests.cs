@@ -194,6 +194,23 @@ public class MenuTests
     }
 
     [Fact]
+    public void AFirstStartWhoseNicknameListFailedLoadsItsSaveNextTimeAndPicksAName()
+    {
+        string folder = StandIn.StreamingAssetsFolder;
+        StandIn.StreamingAssetsFolder = Path.Combine(Path.GetTempPath(), "no-streaming-assets");
+        World w;
+        try { w = new World(); } finally { StandIn.StreamingAssetsFolder = folder; }
+        using (w)
+        {
+            Assert.Null(World.Data.NickName);
+            World.Data.MapIndex = 42;
+            w.Restart();
+            Assert.Equal(42, World.Data.MapIndex);
+            Assert.Contains(World.Data.NickName, World.Nicknames());
+        }
+    }
+
+    [Fact]
     public void QuitInsideTheGuideRollsBackAndNewDayResetsCounters()
     {
         using World w = new World();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -95,6 +96,43 @@ public class PartsTests
         Assert.True(tips == null && follow == null);
         Assert.True(fm.SpawnFx("fx_tips", TipsType.TipsType_BestSlot).gameObject.activeInHierarchy);
         Assert.True(fm.SpawnFx(followFx, new GameObject("t2").transform).gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void RealTimeEffectsHideOnceAndAReusedFollowEffectRunsItsDelayAgain()
+    {
+        using World w = new World();
+        FxManager fm = FxManager.Get();
+        GameObject delayed = Template<FxBase>(0.5f), plain = Template<FxDirectionBase>(0.5f);
+        delayed.GetComponent<FxBase>().needDelayHide = true;
+        delayed.GetComponent<FxBase>().delayHideTime = 0.2f;
+        TextWriter old = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetError(log);
+        try
+        {
+            FxBase slow = fm.SpawnFx(delayed, Vector3.zero), quick = fm.SpawnFx(plain, Vector3.zero, Vector3.zero);
+            slow.isRealTime = quick.isRealTime = true;
+            w.Wait(0.6f);
+            Assert.True(slow.gameObject.activeInHierarchy);
+            Assert.False(quick.gameObject.activeInHierarchy);
+            w.Wait(0.2f);
+            Assert.False(slow.gameObject.activeInHierarchy);
+        }
+        finally { Console.SetError(old); }
+        Assert.DoesNotContain("Exception", log.ToString());
+
+        GameObject followFx = Template<FxFollowBase>(1);
+        followFx.GetComponent<FxBase>().delayAction = true;
+        followFx.GetComponent<FxBase>().delayActionTime = 0.2f;
+        int delays = 0;
+        FxBase follow = fm.SpawnFx(followFx, new GameObject("target").transform);
+        follow.onDelay = () => delays++;
+        w.Wait(1.2f);
+        Assert.Equal((1, false), (delays, follow.gameObject.activeInHierarchy));
+        Assert.Same(follow, fm.SpawnFx(followFx, new GameObject("t2").transform));
+        w.Wait(0.3f);
+        Assert.Equal(2, delays);
     }
 
     [Fact]

@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError }
 
@@ -41,6 +41,13 @@ namespace UnityEngine.Networking
                 pending.Remove(p);
                 p.request.Complete();
             }
+        }
+
+        /// <summary>Drops the request if still pending and frees the downloaded data.</summary>
+        public void Dispose()
+        {
+            pending.RemoveAll(p => p.request == this);
+            downloadHandler.data = null;
         }
 
         private void Complete()
