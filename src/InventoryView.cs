@@ -370,6 +370,8 @@ public class CardInventoryView : BaseView
         DataManager.Get().Coin += curCardPrice * times;
         UINotify.Get().SendNotification(UIEvent.UpdateCoin);
         DataManager.Get().DinosaurCardCount[selectCardIndex] -= curRecycleCount;
+        // Counts changed, so the switch popup list is rebuilt on its next open.
+        requaireRefresh = true;
         // Maps the card index to its grid item through the reversed creation order; this assumes
         // exactly 80 card kinds.
         allCardItems[79 - selectCardIndex].UpdateCount();
@@ -550,7 +552,7 @@ public class CardItemView : BaseView
     }
 
     /// <summary>
-    /// Refreshes only the count and lock; the fury mode marker is not updated here.
+    /// Refreshes the count, the lock and the fury mode marker.
     /// </summary>
     public void UpdateCount()
     {
@@ -558,5 +560,6 @@ public class CardItemView : BaseView
         count.text = "x" + cardCount;
         count.gameObject.SetActive(cardCount != 0);
         lockobj.SetActive(cardCount == 0);
+        furymode.SetActive(cardCount >= 10);
     }
 }

@@ -223,9 +223,6 @@ public class PrepareView : BaseView
     private void OpenInfoPopup(int slotIndex)
     {
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySound(Audio_Type_Enum.Audio_Type_Click);
-        // Remembers the previously opened slot so the switch list can be reused when the same slot
-        // is opened again.
-        lastSlotIndex = this.slotIndex;
         this.slotIndex = slotIndex;
         cardIndex = Singleton<DataManager>.Get().DinosaurCardSlot[slotIndex];
         infopopup.SetActive(true);
@@ -247,11 +244,13 @@ public class PrepareView : BaseView
         infopopup.SetActive(false);
         switchpopup.SetActive(true);
 
-        // The list is rebuilt only when the slot changed or the data flagged it stale. Otherwise
-        // the old items stay as they are.
+        // The list is rebuilt only when it was built for another slot or the data flagged it
+        // stale. Otherwise the old items stay as they are.
         if(lastSlotIndex!=slotIndex || Singleton<DataManager>.Get().RefreshPrepareViewSwitchPopup)
         {
             Singleton<DataManager>.Get().RefreshPrepareViewSwitchPopup = false;
+            // 记录列表所属槽位
+            lastSlotIndex = slotIndex;
             //生成列表
             if (cardItems.Count > 0)
             {

@@ -126,6 +126,9 @@ public class TimeLimitedPackageView : BaseView
             Singleton<DataManager>.Get().TimeLimitedPackageIsGained = new bool[3];
             ES3.Save("TimeLimitedPackageIsGained", Singleton<DataManager>.Get().TimeLimitedPackageIsGained);
 
+            // A view already refreshed moves its selected button back first, so the refresh below
+            // shifts it only once.
+            if (!requaireRefreshUI) packagebtn[index].transform.localPosition -= Vector3.right * 20;
             requaireRefreshUI = true;
         }
 
@@ -138,8 +141,8 @@ public class TimeLimitedPackageView : BaseView
         {
             requaireRefreshUI = false;
 
-            // Shifting the selected button by 20 happens here and is undone in SelectPackage;
-            // running this twice for the same index would push it 40 right.
+            // Shifting the selected button by 20 happens here and is undone in SelectPackage, or
+            // above on a new day.
             packagebg[index].SetActive(true);
             locktitle.text = string.Format("累计在线{0}分钟可抽取", Singleton<DataManager>.Get().TimeLimitedPackageUnlockTime[index] / 60);
             scrollview[index].SetActive(true);
@@ -206,12 +209,15 @@ public class TimeLimitedPackageView : BaseView
     private void Gain()
     {
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySound(Audio_Type_Enum.Audio_Type_Click, false);
+        // The pack selected now is the one the ad counts for, even if another is selected before
+        // the callback runs.
+        int index = this.index;
         // Locked packs and completed packs ignore the button.
         if (!packageUnlcok[index]) return;
         if (Singleton<DataManager>.Get().TimeLimitedPackageTimes[index] == Singleton<DataManager>.Get().TimeLimitedPackageTotalTimes[index]) return;
 
-        // Progress is counted only in the ad completion callback; index is read when it runs, so
-        // switching packs before it fires credits the newly selected pack.
+        // Progress is counted only in the ad completion callback; the bars and the ad button show
+        // the pack selected when it runs.
         SingletonMonoBehaviour<AdManager>.Get().PlayAd(() =>
         {
             //记录玩家的次数
@@ -228,13 +234,14 @@ public class TimeLimitedPackageView : BaseView
                 Singleton<UINotify>.Get().SendNotification(UIEvent.UpdateCard);
                 for (int i = 0; i < adbtnimage.Length; i++)
                 {
-                    adbtnimage[i].material = Singleton<UIManager>.Get().UIData.Mat_UI_DisableState;
+                    adbtnimage[i].material = Singleton<DataManager>.Get().TimeLimitedPackageTimes[this.index] == Singleton<DataManager>.Get().TimeLimitedPackageTotalTimes[this.index] ?
+                                    Singleton<UIManager>.Get().UIData.Mat_UI_DisableState : null;
                 }
             }
 
             for (int i = 0; i < progress.childCount; i++)
             {
-                progressbg[i].enabled = i < Singleton<DataManager>.Get().TimeLimitedPackageTimes[index];
+                progressbg[i].enabled = i < Singleton<DataManager>.Get().TimeLimitedPackageTimes[this.index];
             }
         });
     }

@@ -207,6 +207,12 @@ public class BattleTests
         Assert.Equal("ui_cardback", World.Sprite("preparepanel/mid/enemycard/slot0/card"));
         Assert.False(World.Visible("preparepanel/mid/enemycard/slot0/count"));
 
+        // A list built for slot 0 is not reused for slot 1, even when slot 1's info opens twice.
+        w.Click("preparepanel/mid/mycard/slot0");
+        w.Click("preparepanel/infopopup/switchbtn");
+        w.Click("preparepanel/switchpopup/closebtn");
+        w.Click("preparepanel/mid/mycard/slot1");
+        w.Click("preparepanel/infopopup/mask");
         w.Click("preparepanel/mid/mycard/slot1");
         Assert.True(World.Visible("preparepanel/infopopup"));
         Assert.Equal("card_06", World.Sprite("preparepanel/infopopup/card"));
@@ -214,8 +220,11 @@ public class BattleTests
         w.Click("preparepanel/infopopup/switchbtn");
         Assert.False(World.Visible("preparepanel/infopopup"));
         Transform list = World.Find("preparepanel/switchpopup/scrollview/viewport/content").transform;
-        Assert.Equal(15, list.childCount);
-        w.Click("preparepanel/switchpopup/scrollview/viewport/content/prefab_ui_card(Clone)/card");
+        List<Transform> items = new List<Transform>();
+        foreach (Transform t in list) if (t.gameObject.activeSelf) items.Add(t);
+        Assert.Equal(15, items.Count);
+        StandIn.Click(items[0].Find("card").gameObject);
+        w.Wait(0.5f);
         Assert.Equal(new[] { 0, 75, 10 }, D.DinosaurCardSlot);
         Assert.Equal("card_76", World.Sprite("preparepanel/mid/mycard/slot1/card"));
         Assert.False(World.Visible("preparepanel/switchpopup"));

@@ -223,6 +223,8 @@ public class CardScreenTests
         w.PastGuide();
         D.DinosaurCardCount[15] = 10;
         w.Click("menupanel/bottom/cardinventorybtn");
+        w.Click("cardinventorypanel/root/mycard/slot0/switchbtn");
+        w.Click("cardinventorypanel/switchpopup/closebtn");
         Tap(w, Grid, 15);
         Assert.Equal("当前卡牌数量：10张。", World.Text(Dt + "count"));
         w.Click(Dt + "mask");
@@ -245,6 +247,9 @@ public class CardScreenTests
         Assert.Equal(coin + 80, D.Coin);
         Assert.Equal(0, D.DinosaurCardCount[20]);
         Assert.True(Item(Grid, 20).Find("lock").gameObject.activeSelf);
+        // The slot's switch list, built before the sale, is built again without the sold card.
+        w.Click("cardinventorypanel/root/mycard/slot0/switchbtn");
+        Assert.Equal(14, World.Find(Switch).transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
     }
 
     [Fact]

@@ -301,7 +301,16 @@ public class DailyRewardTests
         // a new day resets the counts
         w.Click(Package + "closebtn");
         World.Data.TimeLimitedPackageTime = Yesterday;
+        World.Data.OnlineTotalTime = 300;
         w.Click("menupanel/mid/limitcardpackagebtn");
         Assert.Equal(new int[3], World.Data.TimeLimitedPackageTimes);
+
+        // the ad counts for the pack it was asked for, even when another is picked before it answers
+        w.Click(Package + "btn3");
+        StandIn.Click(World.Find(Package + "gainbtn"));
+        StandIn.Click(World.Find(Package + "btn1"));
+        w.Wait(0.5f);
+        Assert.Equal(new[] { 0, 0, 1 }, World.Data.TimeLimitedPackageTimes);
+        Assert.False(World.Visible("openpackagepanel"));
     }
 }

@@ -7,5 +7,5 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo }
 
-    public enum RotateMode { Fast }
+    public enum RotateMode { Fast, FastBeyond360 }
 }

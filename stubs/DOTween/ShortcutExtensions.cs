@@ -35,13 +35,14 @@ namespace DG.Tweening
 
         /// <summary>
         /// Tweens the euler angles. Fast takes the shorter way round on each axis (so a full turn of -360 does not move,
-        /// as in DOTween).
+        /// as in DOTween); FastBeyond360 goes all the way to the given angles (so -360 is a full turn).
         /// </summary>
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
             V4 given = Tween.V(endValue);
             return new Tweener(target, () => Tween.V(target.localEulerAngles), v => target.localEulerAngles = Tween.V3(v),
-                given, duration, s => new V4(s.X + Shortest(given.X - s.X), s.Y + Shortest(given.Y - s.Y), s.Z + Shortest(given.Z - s.Z), 0f));
+                given, duration, mode == RotateMode.FastBeyond360 ? null
+                    : s => new V4(s.X + Shortest(given.X - s.X), s.Y + Shortest(given.Y - s.Y), s.Z + Shortest(given.Z - s.Z), 0f));
         }
 
         public static Tweener DOFade(this Image target, float endValue, float duration)
