@@ -20,6 +20,6 @@ public class FxTap : FxBase
         // camera.
         RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, Input.mousePosition, Singleton<UIManager>.Get().UICamera, out localPosition);
 
-        transform.localPosition = (Vector3)localPosition;
+        transform.localPosition = localPosition;
     }
 }

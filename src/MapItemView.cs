@@ -72,7 +72,7 @@ public class MapItemView : BaseView
             // The looping tweens start only for the current node, since only that node has select
             // shown.
             selectfx.DORotate(Vector3.forward * -360, 30, RotateMode.FastBeyond360).SetLoops(-1, LoopType.Restart).SetEase(Ease.Linear);
-            selectmark.DOLocalMoveY(320 + 0, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutQuad);
+            selectmark.DOLocalMoveY(320, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutQuad);
         }
         // Only the current level can be entered. Passed and locked nodes do not respond.
         selectbtn.interactable = index == Singleton<DataManager>.Get().MapIndex;
@@ -121,7 +121,7 @@ public class MapItemView : BaseView
         if (index == Singleton<DataManager>.Get().MapIndex)
         {
             selectfx.DORotate(Vector3.forward * -360, 30, RotateMode.FastBeyond360).SetLoops(-1, LoopType.Restart).SetEase(Ease.Linear);
-            selectmark.DOLocalMoveY(320 + 0, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutQuad);
+            selectmark.DOLocalMoveY(320, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutQuad);
         }
         selectbtn.interactable = index == Singleton<DataManager>.Get().MapIndex;
         bg.material = index <= Singleton<DataManager>.Get().MapIndex ? null : Singleton<UIManager>.Get().UIData.Mat_UI_DisableState;

@@ -108,77 +108,77 @@ public class MenuView : BaseView
         cardvalue = GetChild("mid/value");
         cardcount = GetChildComponent<Text>("count", cardvalue);
         lotterybtn = GetChildComponent<Button>("mid/lotterybtn");
-        lotterybtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        lotterybtn.onClick.AddListener(() =>
         {
             OpenLotteryPanel();
-        }));
+        });
         lotterybtnredpoint = GetChild("redpoint", lotterybtn.gameObject);
 
         signbtn = GetChildComponent<Button>("mid/signbtn");
-        signbtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        signbtn.onClick.AddListener(() =>
         {
             OpenSignInPanel();
-        }));
+        });
         signbtnredpoint = GetChild("redpoint", signbtn.gameObject);
 
         moregamesbtn = GetChildComponent<Button>("mid/moregamesbtn");
-        moregamesbtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        moregamesbtn.onClick.AddListener(() =>
         {
             MoreGames();
-        }));
+        });
 
         dailyrewardbtn = GetChildComponent<Button>("mid/dailyrewardbtn");
-        dailyrewardbtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        dailyrewardbtn.onClick.AddListener(() =>
         {
             OpenDailyRewardPanel();
-        }));
+        });
 
         limitcardpackagebtn = GetChildComponent<Button>("mid/limitcardpackagebtn");
-        limitcardpackagebtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        limitcardpackagebtn.onClick.AddListener(() =>
         {
             OpenTimeLimitedPackagePanel();
-        }));
+        });
         limitcardpackagebtnredpoint = GetChild("redpoint", limitcardpackagebtn.gameObject);
 
         timelimitedbtn = GetChildComponent<Button>("mid/timelimitedbtn");
-        timelimitedbtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        timelimitedbtn.onClick.AddListener(() =>
         {
             OpenTimeLimitedGiftPanel();
-        }));
+        });
 
         contactus = GetChild("mid/contactus");
 
         mapbtn = GetChildComponent<Button>("bottom/mapbtn");
-        mapbtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        mapbtn.onClick.AddListener(() =>
         {
             OpenMapPanel();
-        }));
+        });
         finger = GetChild("finger", mapbtn.gameObject);
 
         cardpackagebtn = GetChildComponent<Button>("bottom/cardpackagebtn");
-        cardpackagebtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        cardpackagebtn.onClick.AddListener(() =>
         {
             OpenCardPackagePanel();
-        }));
+        });
         cardpackagebtnredpoint = GetChild("redpoint", cardpackagebtn.gameObject);
 
         battlebtn = GetChildComponent<Button>("bottom/battlebtn");
-        battlebtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        battlebtn.onClick.AddListener(() =>
         {
             OpenBattlePanel();
-        }));
+        });
 
         cardinventorybtn = GetChildComponent<Button>("bottom/cardinventorybtn");
-        cardinventorybtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        cardinventorybtn.onClick.AddListener(() =>
         {
             OpenCardInventoryPanel();
-        }));
+        });
 
         storebtn = GetChildComponent<Button>("bottom/storebtn");
-        storebtn.onClick.AddListener(new UnityEngine.Events.UnityAction(() =>
+        storebtn.onClick.AddListener(() =>
         {
             OpenStorePanel();
-        }));
+        });
     }
 
     void Update()

@@ -1,67 +1,67 @@
 public class PathTools
 {
-    public static string GetPathByUIType(global::UI_Type_Enum uiType)
+    public static string GetPathByUIType(UI_Type_Enum uiType)
     {
         string path = "";
 
         switch (uiType)
         {
-            case global::UI_Type_Enum.E_Menu:
+            case UI_Type_Enum.E_Menu:
                 path = "UI/prefab_ui_menupanel";
                 break;
-            case global::UI_Type_Enum.E_Store:
+            case UI_Type_Enum.E_Store:
                 path = "UI/prefab_ui_storepanel";
                 break;
-                case global::UI_Type_Enum.E_CardPackage:
+                case UI_Type_Enum.E_CardPackage:
                 path = "UI/prefab_ui_cardpackagepanel";
                 break;
-                case global::UI_Type_Enum.E_Lottery:
+                case UI_Type_Enum.E_Lottery:
                 path = "UI/prefab_ui_lotterypanel";
                 break;
-            case global::UI_Type_Enum.E_TimeLimitedGift:
+            case UI_Type_Enum.E_TimeLimitedGift:
                 path = "UI/prefab_ui_timelimitedgiftpanel";
                 break;
-                case global::UI_Type_Enum.E_TimeLimitedPackage:
+                case UI_Type_Enum.E_TimeLimitedPackage:
                 path = "UI/prefab_ui_timelimitedpackagepanel";
                 break;
 
-            case global::UI_Type_Enum.E_DailyReward:
+            case UI_Type_Enum.E_DailyReward:
                 path = "UI/prefab_ui_dailyrewardpanel";
                 break;
-            case global::UI_Type_Enum.E_SignIn:
+            case UI_Type_Enum.E_SignIn:
                 path = "UI/prefab_ui_signinpanel";
                 break;
-            case global::UI_Type_Enum.E_OpenPackage:
+            case UI_Type_Enum.E_OpenPackage:
                 path = "UI/prefab_ui_openpackagepanel";
                 break;
-            case global::UI_Type_Enum.E_Map:
+            case UI_Type_Enum.E_Map:
                 path = "UI/prefab_ui_mappanel";
                 break;
-                case global::UI_Type_Enum.E_MapItem:
+                case UI_Type_Enum.E_MapItem:
                 path = "UI/prefab_ui_map";
                 break;
-            case global::UI_Type_Enum.E_Prepare:
+            case UI_Type_Enum.E_Prepare:
                 path = "UI/prefab_ui_preparepanel";
                 break;
-                case global::UI_Type_Enum.E_CardItem:
+                case UI_Type_Enum.E_CardItem:
                 path = "UI/prefab_ui_card";
                 break;
-                case global::UI_Type_Enum.E_Game:
+                case UI_Type_Enum.E_Game:
                 path = "UI/prefab_ui_gamepanel";
                 break;
-                case global::UI_Type_Enum.E_CardInventory:
+                case UI_Type_Enum.E_CardInventory:
                 path = "UI/prefab_ui_cardinventorypanel";
                 break;
-                case global::UI_Type_Enum.E_Battle:
+                case UI_Type_Enum.E_Battle:
                 path = "UI/prefab_ui_battlepanel";
                 break;
-                case global::UI_Type_Enum.E_Guide:
+                case UI_Type_Enum.E_Guide:
                 path = "UI/prefab_ui_guidepanel";
                 break;
-            case global::UI_Type_Enum.E_Loading:
+            case UI_Type_Enum.E_Loading:
                 path = "UI/prefab_ui_loadingpanel";
                 break;
-            case global::UI_Type_Enum.E_Agreement:
+            case UI_Type_Enum.E_Agreement:
                 path = "UI/prefab_ui_agreementpanel";
                 break;
         }

@@ -214,13 +214,13 @@ public class SignInView : BaseView
             {
                 // For a doubled claim, the second pack opens only after the first pack view
                 // closes, so the two views never overlap.
-                baseView.OnCloseAction = new Action(() =>
+                baseView.OnCloseAction = () =>
                 {
                     BaseView baseView2 = Singleton<UIManager>.Get().CreateView<BaseView>(UI_Type_Enum.E_OpenPackage);
                     int packageIndex2 = rewardIndex == 0 ? 1 : 3;
                     Singleton<UINotify>.Get().SendNotification(UIEvent.OpenPackage, packageIndex2, Singleton<DataManager>.Get().GetCardPackageReward(packageIndex2));
                     baseView2.OnCloseAction = null;
-                });
+                };
             }
             Singleton<UINotify>.Get().SendNotification(UIEvent.UpdateCard);
         }
