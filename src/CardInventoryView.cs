@@ -256,7 +256,7 @@ public class CardInventoryView : BaseView
         switchpopup.SetActive(false);
     }
 
-    private void UpdateMyCard(int temp)
+    private void UpdateMyCard(int cardIndex)
     {
         requaireRefresh = true;
 

@@ -81,7 +81,7 @@ public class PrepareView : BaseView
     private List<CardItemView> cardItems = new List<CardItemView>();
 
     /// <summary>
-    /// Caches the widgets and wires every button. temp1 copies the loop index, so each slot
+    /// Caches the widgets and wires every button. temp copies the loop index, so each slot
     /// button's closure keeps its own slot number.
     /// </summary>
     private void Awake()
@@ -102,9 +102,9 @@ public class PrepareView : BaseView
         Transform mycard = GetChild("mid/mycard", false).transform;
         for (int i = 0; i < mycard.childCount; i++)
         {
-            int temp1 = i;
+            int temp = i;
             mycardbtn[i] = mycard.GetChild(i).GetComponent<Button>();
-            mycardbtn[i].onClick.AddListener(delegate { OpenInfoPopup(temp1); });
+            mycardbtn[i].onClick.AddListener(delegate { OpenInfoPopup(temp); });
             this.mycard[i] = GetChildComponent<Image>("card", mycardbtn[i].gameObject);
             mycardfurymode[i] = GetChild("furymode", mycardbtn[i].gameObject);
             mycardcount[i] = GetChildComponent<Text>("count", mycardbtn[i].gameObject);
